@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class ResetAllTalesHealth : MonoBehaviour {
+
+  // Use this for initialization
+  void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+  /// <summary>
+  /// Finds every object tagged "Tale" and checks for a TaleTakeDamage component; the loop body does
+  /// nothing with it.
+  /// </summary>
+  public void ResetAllTalesHealthF() {
+    GameObject [] tales = GameObject.FindGameObjectsWithTag("Tale");
+    foreach (GameObject t in tales) {
+      if (t.GetComponent<TaleTakeDamage>()) {
+      }
+    }
+  }
+}
