@@ -14,7 +14,7 @@ public class bisonAnimation : MonoBehaviour
     void Update()
     {
         // The PATROL branch is empty, so this Update changes nothing.
-        if (b.state == bison_ai.State.PATROL)
+        if (b.state == bison_ai.State.IDLE)
         {
 
         }

@@ -1,0 +1,2 @@
+// The groups MaterialChangeManager swaps materials for.
+public enum ChangeGroup { A, B }

@@ -1,0 +1,2 @@
+// The icons the player's status icon can show.
+public enum IconStates { interact, useDoor }

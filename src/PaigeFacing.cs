@@ -1,0 +1,2 @@
+// The side Paige faces; Left flips her skeleton.
+public enum PaigeFacing { Left, Right }

@@ -1,0 +1,2 @@
+// The side Raphael faces; Left flips his skeleton.
+public enum RaphFacing { Left, Right }
