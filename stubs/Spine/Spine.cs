@@ -23,7 +23,7 @@ namespace Spine
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             if (animationName == null) throw new ArgumentNullException(nameof(animationName));
-            var e = new TrackEntry { Animation = SpineClips.Find(animationName), TrackIndex = trackIndex, Loop = loop };
+            var e = new TrackEntry { Animation = SpineClips.Find(animationName), Loop = loop };
             while (tracks.Count <= trackIndex) tracks.Add(null);
             var old = tracks[trackIndex];
             tracks[trackIndex] = e;
@@ -63,7 +63,6 @@ namespace Spine
     public class TrackEntry
     {
         public Animation Animation;
-        public int TrackIndex;
         public bool Loop;
         public float TrackTime;
         internal float lastTime = -1;

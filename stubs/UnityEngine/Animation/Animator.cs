@@ -19,9 +19,9 @@ namespace UnityEngine
     // Keeps its parameters and current state; the state's behaviours get Enter/Exit on Play and Update each frame.
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        [System.NonSerialized] readonly Dictionary<string, object> values = new Dictionary<string, object>();
         readonly List<(string state, StateMachineBehaviour b)> behaviours = new List<(string, StateMachineBehaviour)>();
-        string state;
+        [System.NonSerialized] string state; // a clone starts with fresh parameters and no state
 
         public void SetBool(string name, bool value) => values[name] = value;
         public void SetFloat(string name, float value) => values[name] = value;

@@ -34,8 +34,8 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        bool playing;
-        float time;
+        [System.NonSerialized] bool playing;
+        [System.NonSerialized] float time;
 
         public bool isPlaying => playing;
         public void Play() { if (clip == null) return; playing = true; time = 0; StandIn.Sounds.Played.Add(clip.name); }

@@ -9,8 +9,8 @@ namespace UnityEngine
     {
         public float startDelay, duration = 5f, startLifetime = 5f;
         public bool loop = true;
-        bool playing; float started;
-        readonly List<float> births = new List<float>();
+        [System.NonSerialized] bool playing; [System.NonSerialized] float started;
+        [System.NonSerialized] readonly List<float> births = new List<float>();
         readonly List<Transform> planes = new List<Transform>();
 
         public bool isPlaying => playing && (loop || Time.time - started < startDelay + duration);

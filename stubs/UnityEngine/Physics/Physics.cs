@@ -88,13 +88,13 @@ namespace UnityEngine
         {
             var cols = Colliders();
             var solid = cols.Where(c => !c.isTrigger).ToList();
-            var owner = solid.ToDictionary(c => c, c => c.attachedRigidbody, new RefEq<Collider>());
+            var owned = solid.Select(c => (c, rb: c.attachedRigidbody)).ToList();
             foreach (var rb in Object.FindObjectsOfType<Rigidbody>())
             {
                 if (!Live(rb) || rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += gravity * dt;
-                var own = solid.Where(c => ReferenceEquals(owner[c], rb)).ToList();
-                var others = solid.Where(c => !ReferenceEquals(owner[c], rb)).ToList();
+                var own = owned.Where(p => ReferenceEquals(p.rb, rb)).Select(p => p.c).ToList();
+                var others = owned.Where(p => !ReferenceEquals(p.rb, rb)).Select(p => p.c).ToList();
                 foreach (int ax in new[] { 1, 0, 2 })
                 {
                     float want = G(rb.velocity, ax) * dt, m = want;
@@ -163,11 +163,6 @@ namespace UnityEngine
             if (rb != null && rb.gameObject != go) rb.gameObject.SendMessage(name, arg, SendMessageOptions.DontRequireReceiver);
         }
 
-        sealed class RefEq<T> : IEqualityComparer<T> where T : class
-        {
-            public bool Equals(T x, T y) => ReferenceEquals(x, y);
-            public int GetHashCode(T o) => RuntimeHelpers.GetHashCode(o);
-        }
         sealed class PairEq : IEqualityComparer<(Component, Component)>
         {
             public bool Equals((Component, Component) x, (Component, Component) y) => ReferenceEquals(x.Item1, y.Item1) && ReferenceEquals(x.Item2, y.Item2);
