@@ -17,11 +17,11 @@ public class CreditsBehavior : MonoBehaviour {
 		if (Input.GetButtonDown("XButton") || Input.GetButtonDown("Jump") || Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Escape))
         {
             // Any of these inputs skips straight to the main menu.
-            SceneManager.LoadScene("MainMenuTrue");
+            SceneManager.LoadScene("MainMenu");
         }
         else if (transform.position.y < -4200)
         {
-            SceneManager.LoadScene("MainMenuTrue");
+            SceneManager.LoadScene("MainMenu");
         }
         // The step is per frame, not per second, so the scroll speed follows the frame rate.
         transform.position -= new Vector3(0,3,0);

@@ -229,7 +229,7 @@ public class InventoryLogic : MonoBehaviour
 
             ItemSelectUI.Self.SetSelectedIcon(currentSelectedItem);
 
-            if (currentSelectedItem - 1 > 0)
+            if (currentSelectedItem - 1 >= 0)
             {
                 ItemSelectUI.Self.SetPrevIcon(currentSelectedItem - 1);
             }

@@ -20,6 +20,10 @@ public class ItemSystem : MonoBehaviour
         ItemsUIDictionary = new Dictionary<string, GameObject>();
         // Relies on a scene object named exactly "PlayerCharacter".
         player = GameObject.Find("PlayerCharacter");
+        // The HUD's objects, found by the names this class and ItemToUI read them under.
+        foreach (string n in new[] { "orig", "bird", "bison", "fox" }) ItemsUIDictionary.Add(n, GameObject.Find(n));
+        currentItemText = GameObject.Find("CurrentItemText").GetComponent<Text>();
+        bot = GameObject.Find("bot");
     }
     // Use this for initialization
     void Start()

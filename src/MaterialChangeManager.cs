@@ -18,10 +18,11 @@ public class MaterialChangerInfo : MonoBehaviour
     {
         // Renderer.materials returns copies, so OnMats holds instances taken at Start.
         OnMats = GetComponent<Renderer>().materials;
-        // Registers in a static list that is never cleared, so entries from destroyed objects stay
-        // in it.
+        // Registers in a static list that outlives scene loads; OnDestroy takes the entry out again.
         MaterialChangeManager.ChangeList.Add(this);
     }
+
+    void OnDestroy() { MaterialChangeManager.ChangeList.Remove(this); }
 
     // Update is called once per frame
     void Update()

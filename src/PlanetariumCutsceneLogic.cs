@@ -509,6 +509,8 @@ public class PlanetariumCutsceneLogic : MonoBehaviour {
         fadingOut = true;
         // Stage 4 stops Raph's movement and ends the CanChangeState lock in FixedUpdate.
         RaphMoveStage = 4;
+        PlayerStatusManager.SetConstraint(PlayerConstraints.Control, "CinematicLock", false);
+        PlayerAnimationLogic.CanChangeState = true;
     }
 
     void GoToCredits()

@@ -116,8 +116,8 @@ public class QuillDragon_AI : MonoBehaviour {
 	void GoToMovement()
 	{
 		state = State.MOVING;
-		GetComponent<Rigidbody>().velocity = transform.forward * flyspeed;
 		AcquireNewStandingPosition();
+		GetComponent<Rigidbody>().velocity = transform.forward * flyspeed;
 		parts.Stop();
 		starttime = Time.time;
 	}

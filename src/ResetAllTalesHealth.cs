@@ -13,13 +13,13 @@ public class ResetAllTalesHealth : MonoBehaviour {
 	}
 
   /// <summary>
-  /// Finds every object tagged "Tale" and checks for a TaleTakeDamage component; the loop body does
-  /// nothing with it.
+  /// Finds every object tagged "Tale" and gives each TaleTakeDamage its starting health back.
   /// </summary>
   public void ResetAllTalesHealthF() {
     GameObject [] tales = GameObject.FindGameObjectsWithTag("Tale");
     foreach (GameObject t in tales) {
       if (t.GetComponent<TaleTakeDamage>()) {
+        t.GetComponent<TaleTakeDamage>().health = t.GetComponent<TaleTakeDamage>().starthealth;
       }
     }
   }

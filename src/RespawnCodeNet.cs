@@ -52,7 +52,7 @@ public class RespawnCodeNet : MonoBehaviour {
         AudioSource.PlayClipAtPoint(deathsound, transform.position);
         // Teleport happens after the one-second fade to black, so the move is hidden.
         Invoke("ResetPosition", 1f);
-        global.GetComponent<SoundManager>().ChangeTheme("MainTheme");
+        global.GetComponent<SoundManager>().NextTrack("MainTheme");
     }
 
     public void ResetPosition() {

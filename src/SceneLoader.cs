@@ -146,8 +146,8 @@ public class SceneLoader : MonoBehaviour {
 
   public void LoadLevelAfterXSeconds(string level, float sec, bool fadeAtStart) {
     // If a load is already running, a second call reuses that operation. It still overwrites
-    // levelToLoad and the timer.
-    if (async == null) {
+    // levelToLoad and the timer. A finished one (kept when the level reloaded itself) is replaced.
+    if (async == null || async.isDone) {
       async = SceneManager.LoadSceneAsync(level, LoadSceneMode.Additive);
       async.allowSceneActivation = false;
     }

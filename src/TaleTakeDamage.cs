@@ -9,6 +9,9 @@ public class TaleTakeDamage : MonoBehaviour {
     public GameObject targetpoint;
     public GameObject StunnedTale;
     public int health;
+    // The health set in the scene, given back on respawn by ResetAllTalesHealth.
+    [HideInInspector]
+    public int starthealth;
     bool stunned;
     bool isColliding;
 
@@ -64,6 +67,8 @@ public class TaleTakeDamage : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
+
+        starthealth = health;
 
         invulnerable = false;
 

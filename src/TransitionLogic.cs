@@ -76,7 +76,7 @@ public class TransitionLogic : MonoBehaviour {
 
                 if(DisableCamLockOnEnter)
                 {
-                    GameObject.Find("Main Camera").GetComponent<CameraLogic>().Invoke("DisableCamLock", 0.25f);
+                    GameObject.Find("Main Camera").GetComponent<CameraLogic>().Invoke("DisableLockCam", 0.25f);
                 }
                 doorOpenTimer = 0;
 				openDoor = false;

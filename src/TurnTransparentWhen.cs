@@ -14,7 +14,8 @@ public class TurnTransparentWhen : MonoBehaviour
     
     void Start()
     {
-        m_OldShader = GetComponent<Renderer>().material.shader;
+        // BeTransparent, called right after AddComponent, has already saved the own shader.
+        if (m_OldShader == null) m_OldShader = GetComponent<Renderer>().material.shader;
     }
     
     public void BeTransparent()

@@ -278,6 +278,7 @@ public class pausemenu : MonoBehaviour {
 		paused = false;
 		pauseMenu.enabled = false;
 		Time.timeScale = 1;
+		gameuifuckmycock.transform.position = realuipos;
 		music.volume = .427f;
 		beachsounds.volume = .232f;
 		HidePause ();

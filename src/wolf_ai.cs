@@ -91,7 +91,7 @@ public class wolf_ai : MonoBehaviour {
 			BiteHitBox.transform.position = BiteHitBox.transform.position+-transform.forward*bitehitboxmovespeed;
 		}
 		if(Time.time-timer>biteTime){
-			BiteHitBox.transform.position=Vector3.zero;
+			BiteHitBox.transform.localPosition=Vector3.zero;
 			GoToIdle();
 		}
 	}
