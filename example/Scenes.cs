@@ -12,9 +12,7 @@ public static class Scenes
 {
     // The menu buttons' onClick, as the scene wires them: button object -> handler.
     public static readonly Dictionary<GameObject, Action> Buttons = new Dictionary<GameObject, Action>();
-    public static readonly string[] Captions = { "", "Once, every story lived in one great book.", "Paige kept it, and the drum that kept its time.",
-        "One night the ink began to run.", "The creatures of the pages folded themselves loose.", "The book's pages scattered through the house.",
-        "Its halls went white, as if never written.", "Paige took up the drum and went to find them." };
+    public static readonly string[] Captions = { "", "Caption 1", "Caption 2", "Caption 3", "Caption 4", "Caption 5", "Caption 6", "Caption 7" };
 
     public static void Register()
     {
