@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
+using static TestKit;
 using Xunit.Abstractions;
 
 // J29-J35: the player's combat, the tales' weapons, time stop, health, the owl and the bison, in an arena built as a scene joins them.
@@ -15,19 +16,7 @@ public class CombatTests
     public CombatTests(ITestOutputHelper o) { this.o = o; }
     GameObject global, player, facing;
 
-    static GameObject G(string name, string tag = null, Vector3 pos = default, GameObject parent = null)
-    {
-        var g = new GameObject(name);
-        if (tag != null) g.tag = tag;
-        if (parent != null) g.transform.SetParent(parent.transform, false);
-        g.transform.localPosition = pos;
-        return g;
-    }
-    static T Add<T>(GameObject g, Action<T> set = null) where T : Component { var c = g.AddComponent<T>(); set?.Invoke(c); return c; }
-    static GameObject Prefab(string name, Action<GameObject> build = null) { var p = Host.Prefab(name); build?.Invoke(p); return p; }
     static BoxCollider Box(GameObject g, float size, bool trigger = true) => Add<BoxCollider>(g, c => { c.size = Vector3.one * size; c.isTrigger = trigger; });
-    static void NoErrors() => Assert.DoesNotContain(Host.Logs, l => l.StartsWith("ERROR"));
-    static Image Img(string name) { var g = G(name); g.AddComponent<RectTransform>(); return g.AddComponent<Image>(); }
     int Ink => global.GetComponent<InkSystem>().currentink;
     int Health => global.GetComponent<HealthSystem>().currenthealth;
 
@@ -35,10 +24,7 @@ public class CombatTests
     void Scene(Action build)
     {
         Host.Reset();
-        foreach (var d in new[] { PlayerStatusManager.MoveConstraints, PlayerStatusManager.ControlConstraints, PlayerStatusManager.JumpConstraints,
-            PlayerStatusManager.TransformConstraints, PlayerStatusManager.CameraConstraints, PlayerStatusManager.FacingConstraints, PlayerStatusManager.BlockConstraints }) d.Clear();
-        PlayerStatusManager.KnockedBack = PlayerStatusManager.OnGround = PlayerStatusManager.Dodging = PlayerStatusManager.UsingMoveSpecial = false;
-        PlayerAnimationLogic.CanChangeState = true; PlayerAnimationLogic.CurrentFacing = PaigeFacing.Left;
+        ClearPlayerState();
         CombatManager.CurrentCombo = ComboState.NoHits; CombatManager.lockedEnemy = CombatManager.closestEnemy = null;
         Host.RegisterScene("Arena", () =>
         {

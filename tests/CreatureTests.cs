@@ -8,6 +8,7 @@ using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static TestKit;
 
 // J36-J42: creatures and bosses, run on the stand-in's loop in a scene built as the arena joins them.
 public class CreatureTests
@@ -15,30 +16,15 @@ public class CreatureTests
     GameObject global, player;
     RealDragon drag; GameObject zone;
 
-    static GameObject G(string name, string tag = null, Vector3 pos = default, GameObject parent = null)
-    {
-        var g = new GameObject(name);
-        if (tag != null) g.tag = tag;
-        if (parent != null) g.transform.SetParent(parent.transform, false);
-        g.transform.localPosition = pos;
-        return g;
-    }
-    static T Add<T>(GameObject g, Action<T> set = null) where T : Component { var c = g.AddComponent<T>(); set?.Invoke(c); return c; }
-    static Image Img(string name) { var g = G(name); g.AddComponent<RectTransform>(); return g.AddComponent<Image>(); }
-    static GameObject Prefab(string name, Action<GameObject> build = null) { var p = Host.Prefab(name); build?.Invoke(p); return p; }
     static GameObject Trigger(string name, string tag, Vector3 pos) { var g = G(name, tag, pos); Add<BoxCollider>(g, c => c.isTrigger = true); return g; }
-    static void NoErrors() => Assert.DoesNotContain(Host.Logs, l => l.StartsWith("ERROR"));
     static int Count<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().Length;
-    static void Until(Func<bool> done, float max) { for (float t = 0; !done() && t < max; t += 1f / 60) Host.Step(); Assert.True(done()); }
     int Health => global.GetComponent<HealthSystem>().currenthealth;
 
     // The arena's shared objects (camera, GlobalScripts, player), then the job's own; Awake waits for the builder's end.
     void Scene(Action build)
     {
         Host.Reset();
-        foreach (var d in new[] { PlayerStatusManager.MoveConstraints, PlayerStatusManager.ControlConstraints, PlayerStatusManager.JumpConstraints,
-            PlayerStatusManager.TransformConstraints, PlayerStatusManager.CameraConstraints, PlayerStatusManager.FacingConstraints, PlayerStatusManager.BlockConstraints }) d.Clear();
-        PlayerStatusManager.KnockedBack = false;
+        ClearPlayerState();
         Host.RegisterScene("MainMenu", () => G("Title"));
         Host.RegisterScene("Arena", () =>
         {
