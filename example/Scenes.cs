@@ -133,6 +133,7 @@ public static class Scenes
         icon.AddComponent<StatusIconLogic>();
         icon.SetActive(false);
         player.AddComponent<PlayerStatusManager>().StatusIcon = icon;
+        player.AddComponent<PlayerStaticFuntions>();
         player.AddComponent<PlayerMovement>().MoveSpeed = 6f;
         var jump = player.AddComponent<PlayerJumping>();
         jump.JumpStrength = 9f; jump.MaxJumpLength = 0.35f; jump.FallAccel = 0.5f;

@@ -396,4 +396,207 @@ public class ItemsCameraTests
         Run(2f);
         Near(home, cam.transform.position, 0.2f);
     }
+
+    // The rules under J22-J28: guards, wrap ends, refusals, hand-overs.
+    [Fact]
+    public void Inventory_WrapEndsAndSpawnRefusals()
+    {
+        Scene(() => { var far = Solution(new Vector3(90, 0, 90), Ev()); Holder("Key", new Vector3(4, 0, 0), far); Holder("Gem", new Vector3(40, 0, 0), far); Add<BoxCollider>(G("Crate", new Vector3(0, 0, 3))); });
+        // Empty: bumpers and B do nothing.
+        foreach (var b in new[] { "RButton", "LButton", "BButton" }) Press(b);
+        Assert.Equal((null, null, null, 0), (Sel, Prev, Next, Cubes.Length));
+        Press("XButton");
+        // One item: both wraps show the default icon either side.
+        Press("RButton");
+        Assert.Equal(("Key", "none", "none"), (Sel, Prev, Next));
+        ui.PrevIcon.sprite = ui.NextIcon.sprite = null;
+        Press("LButton");
+        Assert.Equal(("Key", "none", "none"), (Sel, Prev, Next));
+        // B refused by a crate in front (facing Left is +z), then off the stage (no floor); control comes back.
+        PlayerAnimationLogic.CurrentFacing = PaigeFacing.Left;
+        Press("BButton");
+        Assert.True(PlayerStatusManager.CanControl());
+        player.transform.position = new Vector3(0, 0, 150); Host.Step();
+        Press("BButton");
+        Assert.Equal((0, true), (Cubes.Length, PlayerStatusManager.CanControl()));
+        // Two items, no wrap: the end stepped onto shows the default beyond it.
+        player.transform.position = new Vector3(40, 0, 0); Host.Step();
+        Press("XButton");
+        Press("LButton");
+        Assert.Equal(("Key", "none", "Gem"), (Sel, Prev, Next));
+        Press("RButton");
+        Assert.Equal(("Gem", "Key", "none"), (Sel, Prev, Next));
+        TestKit.NoErrors();
+    }
+
+    [Fact]
+    public void Puzzle_OwnSolutionOnlyCheckedOnce()
+    {
+        int near = 0, far = 0; SolutionObject farSol = null;
+        Scene(() =>
+        {
+            var nearSol = Solution(new Vector3(0, 0, -3), Ev(() => near++));
+            farSol = Solution(new Vector3(90, 0, 90), Ev(() => far++));
+            Holder("Gem", new Vector3(2, 0, 0), farSol);
+            // No solution given: SolutionObj is the fallback.
+            Holder("Orb", new Vector3(0, 0, 2), null).ItemHeld.SolutionObj = nearSol;
+        });
+        Press("XButton");
+        // The wrong item on the pedestal fails; moved onto its own after the check, it is not checked again.
+        Press("LButton");
+        Press("BButton");
+        Run(1.1f);
+        var cube = Assert.Single(Cubes);
+        Assert.Equal("fail", cube.GetComponent<Renderer>().material.name.Split(" ")[0]);
+        cube.transform.position = farSol.transform.position;
+        Run(0.3f);
+        Assert.Equal((0, 0, false, 2), (near, far, cube.Solved, Inv.Count));
+        Run(1.3f);
+        Assert.Empty(Cubes);
+        Press("RButton");
+        Press("BButton");
+        Run(1.1f);
+        Assert.Equal((1, 0), (near, far));
+        Assert.Equal(new[] { "Gem" }, Inv.Select(i => i.Name));
+    }
+
+    [Fact]
+    public void Cutscene_ViewedSkippedAndStaleTimerCancelled()
+    {
+        CutscenePerformer perf = null; Text shown = null; InteractionLogic il = null;
+        Scene(() =>
+        {
+            var npc = G("Owl", new Vector3(0, 0, 6));
+            shown = Txt("NpcText", npc);
+            var txt = Add<InteractTextBehavior>(npc, t => t.interactText = shown);
+            perf = Add<CutscenePerformer>(npc, c => { foreach (var v in new[] { true, false }) c.cutScenes.Add(new Cutscene { cutSceneName = "C", firstEvent = "Hi", lastEvent = "Bye", wasViewed = v }); });
+            il = Add<InteractionLogic>(npc, l =>
+            {
+                // "Hi" passes after 0.1 s, leaving a 1 s timer; "Wait" never completes.
+                l.InteractionList.Add(new Interaction { InteractionName = "Hi", InteractionEvent = Ev(() => txt.NewTextMessage("Hi"), () => perf.CompleteEvent(0.1f), () => perf.CompleteEvent(1f)) });
+                foreach (var n in new[] { "Wait", "Bye" }) l.InteractionList.Add(new Interaction { InteractionName = n, InteractionEvent = Ev(() => txt.NewTextMessage(n)) });
+            });
+        });
+        // X with no cutscene leaves the text; a viewed cutscene is skipped.
+        il.Perform("Wait");
+        Press("XButton");
+        Assert.True(shown.enabled);
+        perf.CutsceneStart();
+        Assert.Equal((false, true), (perf.cutSceneActive, PlayerStatusManager.CanControl()));
+        perf.CutsceneStart();
+        Assert.Equal("Hi", shown.text);
+        Run(0.3f);
+        Press("XButton");
+        Assert.Equal("Wait", shown.text);
+        // The next event cancels the stale 1 s timer: X only ends the text, it does not move on.
+        Run(1.5f);
+        Press("XButton");
+        Assert.Equal(("Wait", false, true, false), (shown.text, shown.enabled, perf.cutSceneActive, PlayerStatusManager.CanControl()));
+    }
+
+    [Fact]
+    public void Doors_RefusedIconHandOverLockKept()
+    {
+        TransitionLogic a = null; Transform lockT = null;
+        Scene(() =>
+        {
+            a = Door("DoorA", new Vector3(0, 2, 10), new Vector3(0, 0, 8));
+            var b = Door("DoorB", new Vector3(40, 2, 0), new Vector3(40, 0, 3));
+            a.ConnectedDoor = b.gameObject; b.ConnectedDoor = a.gameObject;
+            Holder("Key", new Vector3(0, 0, 6), Solution(new Vector3(90, 0, 90), Ev()));
+            lockT = G("Lock", new Vector3(-5, 10, 10)).transform;
+        });
+        camLogic.SetLockCam(new CameraLockPoint { LockPoint = lockT, TravelDur = 0.2f });
+        // Out of range: X is ignored.
+        Press("XButton");
+        Assert.True(PlayerStatusManager.CanControl());
+        // In door zone and holder range the holder's icon wins; leaving the zone does not hide it.
+        player.transform.position = new Vector3(0, 0, 8.5f);
+        Run(0.04f);
+        Assert.Equal("interact", icon.GetComponent<SpriteRenderer>().sprite.name);
+        player.transform.position = new Vector3(0, 0, 5);
+        Run(0.04f);
+        Assert.True(icon.activeSelf);
+        // Refused while another door's walk holds GoingThroughDoor.
+        player.transform.position = new Vector3(0, 0, 8.5f);
+        Run(0.04f);
+        PlayerStatusManager.GoingThroughDoor = true;
+        Press("XButton");
+        Assert.True(PlayerStatusManager.CanControl());
+        PlayerStatusManager.GoingThroughDoor = false;
+        // OpenDoor alone fades but moves no one.
+        a.OpenDoor();
+        Run(1.2f);
+        Assert.Equal((1f, false), (player.GetComponent<RespawnCodeNet>().RespawnScreen.color.a, PlayerStatusManager.GoingThroughDoor));
+        // Without DisableCamLockOnEnter the camera lock stays.
+        Press("XButton");
+        Run(3f);
+        Near(new Vector3(40, 0, 3), player.transform.position);
+        Near(lockT.position, cam.transform.position);
+        Assert.False(Logged("We have ended the lock"));
+    }
+
+    [Fact]
+    public void Camera_LockHandOverCutsceneAndRelease()
+    {
+        Transform la = null, lb = null;
+        Scene(() => { la = G("LockA", new Vector3(-8, 6, 0)).transform; lb = G("LockB", new Vector3(-8, 10, 8)).transform; lb.rotation = Quaternion.Euler(20, 45, 0); });
+        camLogic.SetLockCam(new CameraLockPoint { LockPoint = la, TravelDur = 0.5f });
+        Run(1f);
+        // A null lock point is ignored: still locked, the walk does not pull the camera.
+        camLogic.SetLockCam(null);
+        player.transform.position = new Vector3(0, 0, 10);
+        Run(1f);
+        Near(la.position, cam.transform.position);
+        // Hand-over starts where the camera is.
+        camLogic.SetLockCam(new CameraLockPoint { LockPoint = lb, TravelDur = 1f });
+        Run(0.5f);
+        Near((la.position + lb.position) / 2, cam.transform.position, 0.3f);
+        Run(0.6f);
+        Near(lb.position, cam.transform.position);
+        Assert.Equal(lb.rotation, cam.transform.rotation);
+        // A shot of negative length holds over the lock; a new lock ends it.
+        camLogic.SetCutscenePoint(new CutsceneCamPoint(new Vector3(5, 5, 5), 0.2f, Vector3.zero, -1f, null) { TravelStartedEvent = Ev(), DestinationReachedEvent = Ev() });
+        Run(2f);
+        Near(new Vector3(5, 5, 5), cam.transform.position);
+        camLogic.SetLockCam(new CameraLockPoint { LockPoint = la, TravelDur = 0.5f });
+        Run(1f);
+        Near(la.position, cam.transform.position);
+        // Released: side-on follow again.
+        camLogic.DisableLockCam();
+        Run(4f);
+        Assert.Equal(new Vector3(15, 90, 0), cam.transform.eulerAngles);
+        Near(new Vector3(-10.5f, 4, 10), cam.transform.position, 1.5f);
+        TestKit.NoErrors();
+    }
+
+    [Fact]
+    public void Shake_ReturnsAndCancels()
+    {
+        CameraShake sh = null; ScreenShake ss = null;
+        Scene(() => { sh = Add<CameraShake>(cam); ss = Add<ScreenShake>(player); });
+        camLogic.enabled = false;
+        var home = cam.transform.position;
+        // A shake returns the camera to rest; a zero-length big one moves nothing, Magnitude restored.
+        sh.ShakeStart(0.3f);
+        Run(0.5f);
+        Near(home, cam.transform.position, 1e-4f);
+        sh.BigShakeStart(0f);
+        Run(0.1f);
+        Assert.Equal((home, 2f), (cam.transform.position, sh.Magnitude));
+        // ScreenShake: the first end cancels a second shake too; zero magnitude only holds the camera.
+        ss.Shake(0.3f, 0.2f);
+        Run(0.1f);
+        ss.Shake(0.3f, 0.5f);
+        Run(0.15f);
+        var stop = cam.transform.position;
+        Assert.Equal((false, true), (ss.is_shaking, PlayerStatusManager.CanCamera()));
+        Run(0.6f);
+        Assert.Equal(stop, cam.transform.position);
+        ss.Shake(0f, 0.2f);
+        Run(0.1f);
+        Assert.Equal((stop, false), (cam.transform.position, PlayerStatusManager.CanCamera()));
+        Run(0.2f);
+        Assert.True(PlayerStatusManager.CanCamera());
+    }
 }

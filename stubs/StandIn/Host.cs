@@ -360,12 +360,13 @@ namespace StandIn
 
         static bool IsCore(Type t) => t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform) || t == typeof(ValueType);
 
-        // Copies every field except [NonSerialized] ones; references into the cloned hierarchy point to the clone's.
+        // Copies every field except [NonSerialized] ones and dictionaries (Unity does not serialize them: the clone keeps
+        // its own from the field initializer); references into the cloned hierarchy point to the clone's.
         static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             for (var t = src.GetType(); t != null && !IsCore(t); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!f.IsNotSerialized) f.SetValue(dst, CopyValue(f.GetValue(src), map));
+                    if (!f.IsNotSerialized && !(f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>))) f.SetValue(dst, CopyValue(f.GetValue(src), map));
         }
 
         static bool Plain(Type t) => t.IsPrimitive || t.IsEnum || t == typeof(string);
