@@ -7,13 +7,10 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 using static TestKit;
-using Xunit.Abstractions;
 
 // J29-J35: the player's combat, the tales' weapons, time stop, health, the owl and the bison, in an arena built as a scene joins them.
 public class CombatTests
 {
-    readonly ITestOutputHelper o;
-    public CombatTests(ITestOutputHelper o) { this.o = o; }
     GameObject global, player, facing;
 
     static BoxCollider Box(GameObject g, float size, bool trigger = true) => Add<BoxCollider>(g, c => { c.size = Vector3.one * size; c.isTrigger = trigger; });
@@ -57,33 +54,134 @@ public class CombatTests
     }
 
     // ---- J29 Melee combo and targeting ----
+    // The game reads no attack button (CombatManager.InputUpdate is empty): the attack animations call BasicAttackLogic's Start* and the dodge
+    // PlayerStaticFuntions.SetDodge, so the test makes those calls.
     CombatManager cm; BasicAttackLogic atk;
+    // ComboEndDuration 1: the window also runs during a swing (nothing sets CombatManager.attacking).
     void Melee(Action build) => Scene(() =>
     {
-        cm = Add<CombatManager>(player, c => c.LockRetPreFab = Prefab("Reticle", p => { Add<SpriteRenderer>(p); Add<TargetingLogic>(p); }));
+        cm = Add<CombatManager>(player, c => { c.ComboEndDuration = 1; c.LockRetPreFab = Prefab("Reticle", p => { Add<SpriteRenderer>(p); Add<TargetingLogic>(p); }); });
         GameObject Hb(string n) => Prefab(n, p => { Box(p, 2); Add<AttackHitDetection>(p); });
         atk = Add<BasicAttackLogic>(G("AttackPivot", null, default, player), a =>
         { a.FirstAttackHB = Hb("Hit1"); a.SecondAttackHB = Hb("Hit2"); a.ThirdAttackHB = Hb("Hit3"); a.AirAttackSwing = Hb("AirSwing"); a.AirAttackLand = Hb("AirLand"); a.AttackMoveDuration = 0.2f; a.AttackMoveSpeed = 0.1f; });
         build();
     });
+    static bool Free => PlayerStatusManager.CanMove() && PlayerStatusManager.CanControl() && PlayerAnimationLogic.CanChangeState;
+    // Starts an attack: AttackLock holds movement and control, and the hitbox spawns on the attack pivot.
+    GameObject Attack(Action start, string hb)
+    {
+        start();
+        Assert.False(PlayerStatusManager.CanMove() || PlayerStatusManager.CanControl());
+        var h = GameObject.Find(hb + "(Clone)");
+        Assert.Same(atk.transform, h.transform.parent);
+        return h;
+    }
+    static ComboState Combo => CombatManager.CurrentCombo;
 
     [Fact]
     public void J29_MeleeComboAndTargeting()
     {
         GameObject near = null, far = null;
-        Melee(() => { near = Tale("Near", new Vector3(0, 0, 2)); far = Tale("Far", new Vector3(0, 0, 6)); });
+        Melee(() => { near = Tale("Near", new Vector3(0, 0, 2)); far = Tale("Far", new Vector3(0, 0, 6)); Box(G("Crate", null, new Vector3(0, 0, -1.5f)), 1, false); });
         Host.Run(0.1f);
         var ret = GameObject.Find("Reticle(Clone)");
-        o.WriteLine($"closest {CombatManager.closestEnemy?.name} ret {ret.transform.position} en {ret.GetComponent<SpriteRenderer>().enabled}");
-        foreach (var s in new Action[] { atk.StartFirstSwing, atk.StartSecondSwing, atk.StartThirdAttack })
-        {
-            s();
-            o.WriteLine($"move {PlayerStatusManager.CanMove()} ctl {PlayerStatusManager.CanControl()}");
-            for (int i = 0; i < 60 && !PlayerStatusManager.CanMove(); i++) Host.Step();
-            o.WriteLine($"combo {CombatManager.CurrentCombo} move {PlayerStatusManager.CanMove()} t {Time.time} pos {player.transform.position}");
-            Host.Run(0.1f);
-        }
-        o.WriteLine(string.Join("\n", Host.Logs));
+        Assert.Same(near, CombatManager.closestEnemy); // the nearer untagged crate does not count
+        Assert.Same(near.transform, cm.GetTarget());
+        Assert.True(ret.GetComponent<SpriteRenderer>().enabled);
+        Assert.True(Vector3.Distance(ret.transform.position, new Vector3(-0.6f, 0, 2)) < 1e-4f); // just left of the target
+
+        // Three hits, each touching Near: the swings turn the pivot, the third burst grows; each hitbox's end advances the combo.
+        var h = Attack(atk.StartFirstSwing, "Hit1");
+        Assert.False(PlayerAnimationLogic.CanChangeState);
+        Host.Run(0.25f);
+        Assert.InRange(atk.transform.localEulerAngles.y, 60, 170);
+        Until(() => Free, 1);
+        Assert.True(h == null);
+        Assert.Equal(ComboState.OneHit, Combo);
+        Assert.Equal(Vector3.zero, atk.transform.localEulerAngles);
+        h = Attack(atk.StartSecondSwing, "Hit2");
+        Until(() => Free, 1);
+        Assert.Equal(ComboState.TwoHits, Combo);
+        h = Attack(atk.StartThirdAttack, "Hit3");
+        Host.Run(0.4f);
+        Assert.InRange(h.transform.localScale.x, 0.6f, 1.8f);
+        Until(() => Free, 1.2f);
+        Assert.True(h == null);
+        Assert.Equal(ComboState.Finished, Combo);
+
+        // Near steps away: Far is now nearest and carries the reticle; the lunge toward it falls short, the miss resets the combo.
+        near.transform.position = new Vector3(0, 0, 9);
+        Host.Step();
+        Assert.Same(far, CombatManager.closestEnemy);
+        Assert.Equal(6, ret.transform.position.z);
+        h = Attack(atk.StartFirstSwing, "Hit1");
+        Until(() => Free, 1);
+        Assert.Equal(ComboState.NoHits, Combo);
+        Assert.InRange(player.transform.position.z, 0.8f, 1.5f);
+
+        // Air attack above Near: pushed down toward it, the swing hitbox gives way on landing to a burst 1.5 lower that grows and hits.
+        near.transform.position = new Vector3(0, 0, 3);
+        player.transform.position = new Vector3(0, 2, 1);
+        Host.Step();
+        Assert.Same(near, CombatManager.closestEnemy);
+        var rb = player.GetComponent<Rigidbody>();
+        h = Attack(atk.StartAirAttack, "AirSwing");
+        Host.Run(0.05f);
+        Assert.True(rb.velocity.y < 0 && rb.velocity.z > 0);
+        PlayerStatusManager.OnGround = true; rb.velocity = Vector3.zero; // landed
+        Host.Run(0.03f);
+        Assert.True(h == null);
+        var land = GameObject.Find("AirLand(Clone)");
+        Assert.Equal(player.transform.position.y - 1.5f, land.transform.position.y, 3);
+        Host.Run(0.5f);
+        Assert.True(land.transform.localScale.x > 2.5f);
+        Assert.False(Free);
+        Until(() => Free, 0.5f);
+        Assert.True(land == null);
+        Assert.Equal(ComboState.OneHit, Combo);
+
+        // Dodge: the player darts along its facing; the cooldown runs DodgeCooldown from the dodge's end.
+        var cool = typeof(CombatManager).GetField("dodgeOnCooldown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var from = player.transform.position;
+        PlayerStaticFuntions.Self.SetDodge(cm.DodgeSpeed, cm.DodgeDuration);
+        Until(() => !PlayerStatusManager.Dodging, 0.5f);
+        Assert.True(Vector3.Distance(from, player.transform.position) > 1);
+        Assert.True((bool)cool.GetValue(cm) && PlayerAnimationLogic.CanChangeState);
+        Host.Run(0.4f);
+        Assert.True((bool)cool.GetValue(cm));
+        Host.Run(0.15f);
+        Assert.False((bool)cool.GetValue(cm));
+        NoErrors();
+    }
+
+    [Fact]
+    public void Melee_ComboWindowAndCap_TargetTieAndLock()
+    {
+        GameObject a = null, b = null, c = null;
+        Melee(() => { a = Tale("A", new Vector3(2, 0, 0)); b = Tale("B", new Vector3(-2, 0, 0)); c = Tale("C", new Vector3(0, 0, 12)); });
+        Host.Run(0.1f);
+        var first = CombatManager.closestEnemy; // a tie keeps the one found first; C is beyond TargetRadius
+        Assert.True(first == a || first == b);
+        cm.ProgressCombo(); // as a hitbox that touched a tale
+        Host.Run(0.95f);
+        Assert.Same(first, CombatManager.closestEnemy);
+        Assert.Equal(ComboState.OneHit, Combo);
+        Host.Run(0.1f); // idle past ComboEndDuration
+        Assert.Equal(ComboState.NoHits, Combo);
+        for (int i = 0; i < 4; i++) cm.ProgressCombo();
+        Assert.Equal(ComboState.Finished, Combo);
+        // A lock beats the nearest and keeps the reticle shown with nothing in range; without one the reticle hides.
+        var ret = GameObject.Find("Reticle(Clone)").GetComponent<SpriteRenderer>();
+        CombatManager.lockedEnemy = c;
+        Assert.Same(c.transform, cm.GetTarget());
+        UnityEngine.Object.Destroy(a); UnityEngine.Object.Destroy(b);
+        Host.Run(0.1f);
+        Assert.True(CombatManager.closestEnemy == null && ret.enabled);
+        Assert.Same(c.transform, cm.GetTarget());
+        CombatManager.lockedEnemy = null;
+        Host.Run(0.05f);
+        Assert.False(ret.enabled);
+        Assert.Null(cm.GetTarget());
     }
 
     // ---- J30 Creature weapons ----

@@ -555,18 +555,18 @@ public class ItemsCameraTests
         Run(0.6f);
         Near(lb.position, cam.transform.position);
         Assert.Equal(lb.rotation, cam.transform.rotation);
-        // A shot of negative length holds over the lock; a new lock ends it.
+        // Released: side-on follow again.
+        camLogic.DisableLockCam();
+        Run(4f);
+        Assert.Equal(new Vector3(15, 90, 0), cam.transform.eulerAngles);
+        Near(new Vector3(-10.5f, 4, 10), cam.transform.position, 1.5f);
+        // A shot of negative length holds against the follow; a new lock ends it.
         camLogic.SetCutscenePoint(new CutsceneCamPoint(new Vector3(5, 5, 5), 0.2f, Vector3.zero, -1f, null) { TravelStartedEvent = Ev(), DestinationReachedEvent = Ev() });
         Run(2f);
         Near(new Vector3(5, 5, 5), cam.transform.position);
         camLogic.SetLockCam(new CameraLockPoint { LockPoint = la, TravelDur = 0.5f });
         Run(1f);
         Near(la.position, cam.transform.position);
-        // Released: side-on follow again.
-        camLogic.DisableLockCam();
-        Run(4f);
-        Assert.Equal(new Vector3(15, 90, 0), cam.transform.eulerAngles);
-        Near(new Vector3(-10.5f, 4, 10), cam.transform.position, 1.5f);
         TestKit.NoErrors();
     }
 
