@@ -25,21 +25,9 @@ public class CombatTests
         CombatManager.CurrentCombo = ComboState.NoHits; CombatManager.lockedEnemy = CombatManager.closestEnemy = null;
         Host.RegisterScene("Arena", () =>
         {
-            Add<Camera>(G("Main Camera", "MainCamera", new Vector3(0, 4, -12)));
-            global = G("GlobalScripts", "globalscripts");
-            Add<AudioSource>(global);
-            var sm = Add<SoundManager>(global);
-            foreach (var n in new[] { "AnthroTheme", "MainTheme", "BattleTheme", "BisonHurt", "BisonHit", "BisonRoar", "BisonCharge" })
-                sm.audioList.Add(new Audio { myName = n, isTheme = n.EndsWith("Theme"), myAudio = new AudioClip(n, 60) });
-            Add<HealthSystem>(global); Add<InkSystem>(global); Add<Special_TimeStop>(global); Add<Barriers>(global); Add<ResetAllTalesHealth>(global);
-            Add<DamageOverlayScript>(global, d => { d.damageoverlay = Img("DamageOverlay"); d.timeToDisplay = 0.5f; });
-            player = G("PlayerCharacter", "Player");
-            Add<Rigidbody>(player, r => r.useGravity = false);
-            Add<BoxCollider>(player);
-            Add<PlayerStatusManager>(player); Add<PlayerStaticFuntions>(player); Add<ScreenShake>(player);
-            Add<RespawnCodeNet>(player, r => { r.RespawnScreen = Img("RespawnScreen"); r.yposition_death = -100; });
-            facing = G("Facing", null, default, player); Add<FacingLogic>(facing);
-            Box(G("PlayerCollider", "PlayerCollider", default, player), 1);
+            (global, player) = Arena(new Vector3(0, 4, -12), "PlayerCharacter", "AnthroTheme", "MainTheme", "BattleTheme", "BisonHurt", "BisonHit", "BisonRoar", "BisonCharge");
+            Add<InkSystem>(global);
+            facing = player.GetComponentInChildren<FacingLogic>().gameObject;
             build();
         });
         UnityEngine.SceneManagement.SceneManager.LoadScene("Arena");

@@ -28,21 +28,7 @@ public class CreatureTests
         Host.RegisterScene("MainMenu", () => G("Title"));
         Host.RegisterScene("Arena", () =>
         {
-            Add<Camera>(G("Main Camera", "MainCamera", new Vector3(-16, 4, 0)));
-            global = G("GlobalScripts", "globalscripts");
-            Add<AudioSource>(global);
-            var sm = Add<SoundManager>(global);
-            foreach (var n in new[] { "AnthroTheme", "MainTheme", "BattleTheme", "DragonRoar", "DragonBreath", "DragonSwipe", "DragonGlob" })
-                sm.audioList.Add(new Audio { myName = n, isTheme = n.EndsWith("Theme"), myAudio = new AudioClip(n, 60) });
-            Add<HealthSystem>(global); Add<Barriers>(global); Add<ResetAllTalesHealth>(global); Add<Special_TimeStop>(global);
-            Add<DamageOverlayScript>(global, d => { d.damageoverlay = Img("DamageOverlay"); d.timeToDisplay = 0.5f; });
-            player = G("Player", "Player");
-            Add<Rigidbody>(player, r => r.useGravity = false);
-            Add<BoxCollider>(player);
-            Add<PlayerStatusManager>(player); Add<PlayerStaticFuntions>(player); Add<ScreenShake>(player);
-            Add<RespawnCodeNet>(player, r => { r.RespawnScreen = Img("RespawnScreen"); r.yposition_death = -100; });
-            Add<FacingLogic>(G("Facing", null, default, player));
-            Add<BoxCollider>(G("PlayerCollider", "PlayerCollider", default, player), c => c.isTrigger = true);
+            (global, player) = Arena(new Vector3(-16, 4, 0), "Player", "AnthroTheme", "MainTheme", "BattleTheme", "DragonRoar", "DragonBreath", "DragonSwipe", "DragonGlob");
             build();
         });
         SceneManager.LoadScene("Arena");
