@@ -90,8 +90,12 @@ public class Barriers : MonoBehaviour {
 
     public void DeactivateBarriers()
     {
-        // Only the track is switched here; particles and colliders enabled by ActivateBarriers are
-        // left as they are.
+        foreach (GameObject item in barrierobjects)
+        {
+            item.GetComponent<ParticleSystem>().Stop();
+            item.GetComponent<BoxCollider>().enabled = false;
+        }
+
         GetComponent<SoundManager>().NextTrack("MainTheme");
     }
 }

@@ -123,7 +123,26 @@ public class CombatManager : MonoBehaviour
 
     private void InputUpdate()
     {
-        
+        if (!PlayerStatusManager.CanControl())
+            return;
+
+        if (Input.GetButtonDown("Attack"))
+        {
+            attacking = true;
+            if (!PlayerStatusManager.OnGround)
+                AttackBody.StartAirAttack();
+            else if (CurrentCombo == ComboState.OneHit)
+                AttackBody.StartSecondSwing();
+            else if (CurrentCombo == ComboState.TwoHits)
+                AttackBody.StartThirdAttack();
+            else
+                AttackBody.StartFirstSwing();
+        }
+
+        if (Input.GetButtonDown("Dodge") && !dodgeOnCooldown)
+        {
+            PlayerStaticFuntions.Self.SetDodge(DodgeSpeed, DodgeDuration);
+        }
     }
 
     private void TargetingUpdate()

@@ -204,6 +204,9 @@ public class RealDragon : MonoBehaviour {
   }
 
   public void CheckHealth() {
+    if (GetComponent<TaleTakeDamage>().health <= 0) {
+      GoToDead();
+    }
   }
 
   /// <summary>
@@ -562,9 +565,12 @@ public class RealDragon : MonoBehaviour {
 
   void ResetHealthBars() {
     GetComponent<TaleTakeDamage>().hasdied = false;
+    GetComponent<TaleTakeDamage>().health = GetComponent<TaleTakeDamage>().starthealth;
     leftwing.GetComponent<TaleTakeDamage>().hasdied = false;
+    leftwing.GetComponent<TaleTakeDamage>().health = leftwing.GetComponent<TaleTakeDamage>().starthealth;
     leftwing.GetComponent<TaleTakeDamage>().ResetTag();
     rightwing.GetComponent<TaleTakeDamage>().hasdied = false;
+    rightwing.GetComponent<TaleTakeDamage>().health = rightwing.GetComponent<TaleTakeDamage>().starthealth;
     rightwing.GetComponent<TaleTakeDamage>().ResetTag();
     GetComponent<TaleTakeDamage>().isnotlyingonground = true;
   }

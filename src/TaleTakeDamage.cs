@@ -90,13 +90,13 @@ public class TaleTakeDamage : MonoBehaviour {
         if (renderer_ != null)
         {
             // For Spine creatures the normal tint comes from the skeleton. For non-Spine ones
-            // normalColor stays default, so the blink restores it to that rather than the
-            // material's first color.
+            // it is the material's color.
             normalColor = renderer_.GetComponent<SkeletonAnimation>().skeleton.GetColor();
         }
         else
         {
             fornonspine = GetComponentInChildren<Renderer>();
+            normalColor = fornonspine.material.color;
         }
 
         // The black gradient is built only for the main dragon and is not read in this class.
@@ -156,6 +156,11 @@ public class TaleTakeDamage : MonoBehaviour {
             if(GetComponent<bison_ai>())
             {
                 GetComponent<bison_ai>().DeadFunction();
+            }
+
+            if (ismaindragon)
+            {
+                CheckDragonHealth();
             }
 
             if (!ismaindragon && !isdragonpart)

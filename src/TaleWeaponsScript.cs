@@ -144,13 +144,13 @@ public class TaleWeaponsScript : MonoBehaviour {
     {
         GameObject MyBack = Instantiate(OwlPrefabBasic, transform.position, Quaternion.identity) as GameObject;
         MyBack.GetComponent<Bird_Basic>().origpos = gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.position;
-        // The owl travels opposite to the facing object's forward vector.
-        MyBack.GetComponent<Bird_Basic>().direction = -gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.forward;
+        // The owl travels along the facing object's forward vector.
+        MyBack.GetComponent<Bird_Basic>().direction = gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.forward;
     }
 
     void FireBisonBasic()
     {
-        // The player's animation state stays locked after this. Unlocking is not done here.
+        // The player's animation state stays locked until the dash ends (bisonbasic).
         PlayerAnimationLogic.CanChangeState = false;
 
 

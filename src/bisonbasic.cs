@@ -49,6 +49,7 @@ public class bisonbasic : MonoBehaviour
             PlayerStatusManager.SetConstraint(PlayerConstraints.Movement, "BisonBasicAttack", false);
             PlayerStatusManager.SetConstraint(PlayerConstraints.Jumping, "BisonBasicAttack", false);
             PlayerStatusManager.UsingMoveSpecial = false;
+            PlayerAnimationLogic.CanChangeState = true;
             Destroy(this.gameObject);
 
         }

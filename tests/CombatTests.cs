@@ -42,23 +42,22 @@ public class CombatTests
     }
 
     // ---- J29 Melee combo and targeting ----
-    // The game reads no attack button (CombatManager.InputUpdate is empty): the attack animations call BasicAttackLogic's Start* and the dodge
-    // PlayerStaticFuntions.SetDodge, so the test makes those calls.
+    // "Attack" starts the swing the combo has reached (the air attack off the ground), "Dodge" the dodge.
     CombatManager cm; BasicAttackLogic atk;
-    // ComboEndDuration 1: the window also runs during a swing (nothing sets CombatManager.attacking).
     void Melee(Action build) => Scene(() =>
     {
-        cm = Add<CombatManager>(player, c => { c.ComboEndDuration = 1; c.LockRetPreFab = Prefab("Reticle", p => { Add<SpriteRenderer>(p); Add<TargetingLogic>(p); }); });
+        cm = Add<CombatManager>(player, c => { c.LockRetPreFab = Prefab("Reticle", p => { Add<SpriteRenderer>(p); Add<TargetingLogic>(p); }); });
         GameObject Hb(string n) => Prefab(n, p => { Box(p, 2); Add<AttackHitDetection>(p); });
         atk = Add<BasicAttackLogic>(G("AttackPivot", null, default, player), a =>
         { a.FirstAttackHB = Hb("Hit1"); a.SecondAttackHB = Hb("Hit2"); a.ThirdAttackHB = Hb("Hit3"); a.AirAttackSwing = Hb("AirSwing"); a.AirAttackLand = Hb("AirLand"); a.AttackMoveDuration = 0.2f; a.AttackMoveSpeed = 0.1f; });
+        cm.AttackBody = atk; PlayerStatusManager.OnGround = true;
         build();
     });
     static bool Free => PlayerStatusManager.CanMove() && PlayerStatusManager.CanControl() && PlayerAnimationLogic.CanChangeState;
     // Starts an attack: AttackLock holds movement and control, and the hitbox spawns on the attack pivot.
-    GameObject Attack(Action start, string hb)
+    GameObject Attack(string hb)
     {
-        start();
+        Press("Attack");
         Assert.False(PlayerStatusManager.CanMove() || PlayerStatusManager.CanControl());
         var h = GameObject.Find(hb + "(Clone)");
         Assert.Same(atk.transform, h.transform.parent);
@@ -79,7 +78,7 @@ public class CombatTests
         Assert.True(Vector3.Distance(ret.transform.position, new Vector3(-0.6f, 0, 2)) < 1e-4f); // just left of the target
 
         // Three hits, each touching Near: the swings turn the pivot, the third burst grows; each hitbox's end advances the combo.
-        var h = Attack(atk.StartFirstSwing, "Hit1");
+        var h = Attack("Hit1");
         Assert.False(PlayerAnimationLogic.CanChangeState);
         Host.Run(0.25f);
         Assert.InRange(atk.transform.localEulerAngles.y, 60, 170);
@@ -87,10 +86,10 @@ public class CombatTests
         Assert.True(h == null);
         Assert.Equal(ComboState.OneHit, Combo);
         Assert.Equal(Vector3.zero, atk.transform.localEulerAngles);
-        h = Attack(atk.StartSecondSwing, "Hit2");
+        h = Attack("Hit2");
         Until(() => Free, 1);
         Assert.Equal(ComboState.TwoHits, Combo);
-        h = Attack(atk.StartThirdAttack, "Hit3");
+        h = Attack("Hit3");
         Host.Run(0.4f);
         Assert.InRange(h.transform.localScale.x, 0.6f, 1.8f);
         Until(() => Free, 1.2f);
@@ -102,7 +101,7 @@ public class CombatTests
         Host.Step();
         Assert.Same(far, CombatManager.closestEnemy);
         Assert.Equal(6, ret.transform.position.z);
-        h = Attack(atk.StartFirstSwing, "Hit1");
+        h = Attack("Hit1");
         Until(() => Free, 1);
         Assert.Equal(ComboState.NoHits, Combo);
         Assert.InRange(player.transform.position.z, 0.8f, 1.5f);
@@ -110,10 +109,11 @@ public class CombatTests
         // Air attack above Near: pushed down toward it, the swing hitbox gives way on landing to a burst 1.5 lower that grows and hits.
         near.transform.position = new Vector3(0, 0, 3);
         player.transform.position = new Vector3(0, 2, 1);
+        PlayerStatusManager.OnGround = false;
         Host.Step();
         Assert.Same(near, CombatManager.closestEnemy);
         var rb = player.GetComponent<Rigidbody>();
-        h = Attack(atk.StartAirAttack, "AirSwing");
+        h = Attack("AirSwing");
         Host.Run(0.05f);
         Assert.True(rb.velocity.y < 0 && rb.velocity.z > 0);
         PlayerStatusManager.OnGround = true; rb.velocity = Vector3.zero; // landed
@@ -129,16 +129,16 @@ public class CombatTests
         Assert.Equal(ComboState.OneHit, Combo);
 
         // Dodge: the player darts along its facing; the cooldown runs DodgeCooldown from the dodge's end.
-        var cool = typeof(CombatManager).GetField("dodgeOnCooldown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         var from = player.transform.position;
-        PlayerStaticFuntions.Self.SetDodge(cm.DodgeSpeed, cm.DodgeDuration);
+        Press("Dodge");
         Until(() => !PlayerStatusManager.Dodging, 0.5f);
-        Assert.True(Vector3.Distance(from, player.transform.position) > 1);
-        Assert.True((bool)cool.GetValue(cm) && PlayerAnimationLogic.CanChangeState);
+        Assert.True(Vector3.Distance(from, player.transform.position) > 1 && PlayerAnimationLogic.CanChangeState);
         Host.Run(0.4f);
-        Assert.True((bool)cool.GetValue(cm));
+        Press("Dodge"); // still cooling down: refused
+        Assert.False(PlayerStatusManager.Dodging);
         Host.Run(0.15f);
-        Assert.False((bool)cool.GetValue(cm));
+        Press("Dodge");
+        Assert.True(PlayerStatusManager.Dodging);
         NoErrors();
     }
 
@@ -151,7 +151,7 @@ public class CombatTests
         var first = CombatManager.closestEnemy; // a tie keeps the one found first; C is beyond TargetRadius
         Assert.True(first == a || first == b);
         cm.ProgressCombo(); // as a hitbox that touched a tale
-        Host.Run(0.95f);
+        Host.Run(0.45f);
         Assert.Same(first, CombatManager.closestEnemy);
         Assert.Equal(ComboState.OneHit, Combo);
         Host.Run(0.1f); // idle past ComboEndDuration
@@ -188,7 +188,7 @@ public class CombatTests
         });
         build();
     });
-    static void Press(string b) { Host.SetButton(b, true); Host.Step(); Host.SetButton(b, false); }
+    static void Press(string b) { Host.SetButton(b, true); Host.Step(0.02f); Host.SetButton(b, false); }
     static void Key(KeyCode k) { Host.SetKey(k, true); Host.Step(); Host.SetKey(k, false); }
     static int Hp(GameObject t) => t.GetComponent<TaleTakeDamage>().health;
     static bool Paused(GameObject t) => t.GetComponent<TaleSpecialPause>().ispaused;
@@ -199,18 +199,18 @@ public class CombatTests
         GameObject back = null, front = null, side = null, far = null;
         Arms(() =>
         {
-            back = Tale("Back", new Vector3(0, 0, -4)); front = Tale("Front", new Vector3(0, 0, 7)); side = Tale("Side", new Vector3(6, 0, 0)); far = Tale("Far", new Vector3(0, 0, 40));
+            back = Tale("Back", new Vector3(0, 0, -4)); front = Tale("Front", new Vector3(0, 0, 7), 12); side = Tale("Side", new Vector3(6, 0, 0)); far = Tale("Far", new Vector3(0, 0, 40));
             Add<ShieldScript>(player, s => { s.ShieldPrefab = Prefab("Shield", p => Add<ParticleSystem>(p)); s.shieldbutton = "LButton"; s.xaxisoffset = 1; });
         });
         Host.Step();
         tw.OwlEnabled = true; // as the tale pickup sets it
-        Press("Fire1"); // owl: flies from the facing object against its forward
+        Press("Fire1"); // owl: flies from the facing object along its forward
         Assert.Equal(90, Ink);
         var owl = GameObject.Find("OwlBasic(Clone)");
-        Host.Run(0.5f);
-        Assert.Equal(8, Hp(back));
-        Assert.True(owl.transform.position.z < -4);
-        Host.Run(0.4f);
+        Host.Run(0.7f);
+        Assert.Equal((10, 10), (Hp(front), Hp(back)));
+        Assert.True(owl.transform.position.z > 6);
+        Host.Run(0.2f);
         Assert.True(owl == null); // gone past its range
         Press("Fire2"); // owl special: the tales stop while it rises, then it dives at the nearest
         Assert.Equal(60, Ink);
@@ -218,9 +218,9 @@ public class CombatTests
         owl = GameObject.Find("OwlSpecial(Clone)");
         Host.Run(0.5f);
         Assert.True(owl.transform.position.y > 1.5f);
-        Assert.Equal(8, Hp(back));
+        Assert.Equal(10, Hp(back));
         Host.Run(0.9f);
-        Assert.Equal(4, Hp(back));
+        Assert.Equal(6, Hp(back));
         Host.Run(0.2f);
         Assert.True(owl == null);
         Assert.All(new[] { back, front, side }, t => Assert.False(Paused(t)));
@@ -234,7 +234,7 @@ public class CombatTests
         Assert.Equal(player.transform, GameObject.Find("BisonBasic(Clone)").transform.parent);
         Host.Run(0.6f);
         Assert.Equal(7, Hp(front));
-        Assert.True(PlayerStatusManager.CanMove() && PlayerStatusManager.CanControl() && PlayerStatusManager.CanJump());
+        Assert.True(Free && PlayerStatusManager.CanJump());
         Assert.Null(GameObject.Find("BisonBasic(Clone)"));
         player.transform.position = Vector3.zero; player.GetComponent<Rigidbody>().velocity = Vector3.zero; // as the player's movement takes over
         Key(KeyCode.O); // bison special: stops the tales, runs ahead through them, then lets them go
@@ -348,6 +348,7 @@ public class CombatTests
         Scene(() =>
         {
             t = Walker<sloth_ai>("Sloth", new Vector3(0, 0, 4), a => a.damagetime = 0.3f);
+            t.GetComponent<MeshRenderer>().material.color = Color.green;
             Add<SpewInkPickups>(t, s => { s.smallink = Drop("SmallInk"); s.bigink = Drop("BigInk"); s.minNumberOfSmallInks = 2; s.maxNumberOfSmallInks = 3; s.minNumberOfBigInks = 5; s.maxNumberOfBigInks = 6; s.inkforce = 1; s.percentDropchance = 1; });
         });
         Host.Step();
@@ -358,7 +359,7 @@ public class CombatTests
         Assert.Equal(Color.red, mat.color);
         Assert.Equal(sloth_ai.State.TAKINGDAMAGE, t.GetComponent<sloth_ai>().state);
         Host.Run(0.5f);
-        Assert.NotEqual(Color.red, mat.color);
+        Assert.Equal(Color.green, mat.color); // its own colour back
         var small = UnityEngine.Object.FindObjectsOfType<Rigidbody>().Where(r => r.name == "SmallInk(Clone)").ToList();
         Assert.InRange(small.Count, 3, 4); // one a frame until the count passes a roll of 2..3
         Assert.All(small, r => Assert.True(r.useGravity));

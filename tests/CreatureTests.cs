@@ -241,6 +241,16 @@ public class CreatureTests
     }
 
     // ---- J40 Dragon boss ----
+    // Both wings fall, then the body they no longer shield: the dragon goes down.
+    void Slay()
+    {
+        drag.leftwing.GetComponent<TaleTakeDamage>().TakeDamage(10); drag.rightwing.GetComponent<TaleTakeDamage>().TakeDamage(10);
+        Host.Step();
+        Assert.False(drag.GetComponent<TaleTakeDamage>().invulnerable);
+        drag.GetComponent<TaleTakeDamage>().TakeDamage(30);
+        Host.Step();
+        Assert.Equal(RealDragon.State.DEAD, drag.state);
+    }
     void DragonArena()
     {
         foreach (var (n, len) in new[] { ("Idle", 1f), ("WingSwipe", 1f), ("InkSpew", 2.5f), ("Slam", 2f), ("SmallBalls", 3f), ("QuillShot", 3f), ("BigBall", 3f), ("Defeat", 2f), ("Roar", 1.5f) }) SpineClips.Set(n, len);
@@ -301,14 +311,15 @@ public class CreatureTests
         Assert.All(UnityEngine.Object.FindObjectsOfType<quillshot>(), q => Assert.Equal(Vector3.zero, q.target));
         Until(() => drag.state == RealDragon.State.VULNERABLE, 1);
         Until(() => drag.state == RealDragon.State.QUILLVOMIT || drag.state == RealDragon.State.REDBALLS, 1.1f);
-        drag.GoToDead();
+        Slay();
         Host.Run(2.1f);
         Assert.Equal(1, drag.currentPhase);
+        Assert.Equal(new[] { 30, 10, 10 }, new[] { drag.gameObject, drag.leftwing, drag.rightwing }.Select(g => g.GetComponent<TaleTakeDamage>().health)); // whole again
         Assert.Equal((2, 2), (drag.Weight_WingSlam, drag.Weight_WingSwipe));
         Until(() => drag.state == RealDragon.State.ROAR, 6); // flown across, back in the left position
         Assert.Equal(drag.leftPosition.position.z, drag.transform.position.z, 0);
         Until(() => drag.state != RealDragon.State.ROAR, 1.6f); // the roar's end picks the next attack
-        drag.currentPhase = 2; drag.GoToDead();
+        drag.currentPhase = 2; Slay();
         Host.Run(2.1f);
         var screen = player.GetComponent<RespawnCodeNet>().RespawnScreen;
         Host.Run(0.2f);
@@ -493,6 +504,7 @@ public class CreatureTests
         Host.Run(1.7f);
         Assert.False(bar.ratbarriers);
         Assert.Equal("MainTheme", src.clip.name);
+        Assert.All(bars, b => Assert.False(b.GetComponent<BoxCollider>().enabled || b.GetComponent<ParticleSystem>().isPlaying)); // dropped
         global.GetComponent<HealthSystem>().DecreaseHealth(100); // death: respawn re-arms the triggers
         Host.Run(1.1f);
         Assert.False(trig.hasactivated); // re-armed, the player back at the start

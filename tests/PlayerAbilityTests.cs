@@ -228,6 +228,7 @@ public class PlayerAbilityTests : IDisposable
         Host.Run(0.5f);                                 // black: moved to the checkpoint's mark, the arena reset
         Assert.Equal(1f, screen.color.a, 2); Assert.Equal(mark, Pos);
         Assert.False(zone.hasactivated); Assert.Equal(10, tale.health);
+        Assert.False(barrier.GetComponent<BoxCollider>().enabled || barrier.GetComponent<ParticleSystem>().isPlaying);
         Assert.Equal(new[] { "Death", "Respawn" }, Sounds.Played.Where(s => s == "Death" || s == "Respawn"));
         Host.Run(1f); Assert.Equal(1f, screen.color.a, 2);
         Host.Run(1f); Assert.Equal(0f, screen.color.a, 2); Assert.True(Free);
