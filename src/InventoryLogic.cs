@@ -260,11 +260,17 @@ public class InventoryLogic : MonoBehaviour
         }
         if (tempItem != null)
         {
-            if (ItemList.IndexOf(tempItem) == currentSelectedItem)
+            int removedIndex = ItemList.IndexOf(tempItem);
+            if (removedIndex == currentSelectedItem)
             {
                 ItemSelectUI.Self.SetSelectedIcon(-1);
             }
             ItemList.Remove(tempItem);
+            // The selection keeps pointing at the same item, or at the last one if it was removed.
+            if (removedIndex < currentSelectedItem || (currentSelectedItem >= ItemList.Count && currentSelectedItem > 0))
+            {
+                currentSelectedItem -= 1;
+            }
         }
     }
 }

@@ -3,6 +3,7 @@ using UnityEngine;
 public class Invisible_Behind_Obstacles : MonoBehaviour
 {
     public static Invisible_Behind_Obstacles Self;
+    private GameObject player;
 	// Use this for initialization
 	void Awake ()
     {
@@ -15,13 +16,30 @@ public class Invisible_Behind_Obstacles : MonoBehaviour
 
     void Start ()
     {
-    
+        player = GameObject.FindGameObjectWithTag("Player");
     }
     
     // Update is called once per frame
     void Update ()
     {
-
+        Vector3 campos = Camera.main.transform.position;
+        if (IsBehindObstacle(player.transform.position, campos))
+        {
+            // Each obstacle between the player and the camera is held see-through while this lasts.
+            foreach (RaycastHit hit in Physics.RaycastAll(player.transform.position, campos - player.transform.position, Vector3.Distance(player.transform.position, campos)))
+            {
+                if (hit.collider.GetComponent<Renderer>() == null)
+                {
+                    continue;
+                }
+                TurnTransparentWhen seethrough = hit.collider.GetComponent<TurnTransparentWhen>();
+                if (seethrough == null)
+                {
+                    seethrough = hit.collider.gameObject.AddComponent<TurnTransparentWhen>();
+                }
+                seethrough.BeTransparent();
+            }
+        }
     }
 
     /// <summary>

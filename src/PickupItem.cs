@@ -3,7 +3,7 @@ using UnityEngine;
 public class PickupItem : MonoBehaviour
 {
     /// <summary>
-    /// Carries only a name and has no behaviour of its own.
+    /// The tale this pickup gives the player: a key of ItemSystem.ItemsUIDictionary.
     /// </summary>
     public string item_name;
 
@@ -14,5 +14,16 @@ public class PickupItem : MonoBehaviour
     // Update is called once per frame
     void Update ()
     {
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        // The icon slides to its slot from where the pickup stood.
+        if (other.tag == "PlayerCollider")
+        {
+            FindObjectOfType<ItemSystem>().PickUpItemFunction(item_name);
+            FindObjectOfType<ItemToUI>().GetItem(item_name, transform.position);
+            Destroy(gameObject);
+        }
     }
 }

@@ -61,7 +61,8 @@ public class PixelMask : MonoBehaviour
             circlecoords.Add(playerscreenposK);
         }
 
-        // black out the points around the given objects in a radius
+        // black out the texture, then clear the points around the given objects in a radius
+        ResetTexture();
         EditTexture(circlecoords);
 
         // set the black and white texture
@@ -73,14 +74,16 @@ public class PixelMask : MonoBehaviour
 
     public void FinishedCircles()
     {
-        // The texture is refilled before control is released.
+        // The texture is refilled and the overlay hidden before control is released.
         ResetTexture();
+        RemoveTexture();
         PlayerStatusManager.SetConstraint(PlayerConstraints.Control, "PixelMaskLock", false);
     }
 
     public void SetTexture()
     {
         objecttoapplytexture.GetComponent<Image>().material.mainTexture = texture;
+        objecttoapplytexture.GetComponent<Image>().CrossFadeAlpha(1.0f, 0.0f, false);
     }
 
     public void RemoveTexture()

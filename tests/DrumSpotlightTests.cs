@@ -175,19 +175,20 @@ public class DrumSpotlightTests
         player.transform.position = new Vector3(0, 0, 20); Host.Step();  // the player leaves the trigger
         Assert.False(PlayerStatusManager.CanControl());
         Assert.Same(tex, black.material.mainTexture);
-        Host.Run(1.1f);
-        Assert.True(PlayerStatusManager.CanControl());                   // refilled and unlocked after displayTime
-        Assert.Equal(faded, Px(960, 540));
-        Assert.Equal(faded, Px((int)r.x, (int)r.y));
-
-        player.transform.position = new Vector3(0, 0, 10); Host.Step();
-        player.transform.position = new Vector3(0, 0, 20); Host.Step();  // the trigger re-runs it
-        Assert.False(PlayerStatusManager.CanControl());
+        Assert.Equal(1, black.color.a);                                  // the overlay shows
         Assert.Equal(Color.clear, Px(960, 540));                          // circles round the looked-at objects
         Assert.Equal(Color.clear, Px(960 + 35, 540 - 35));
         Assert.Equal(Color.clear, Px((int)r.x, (int)r.y));
         Assert.Equal(faded, Px(960 + 60, 540));                           // black everywhere else
         Assert.Equal(faded, Px(100, 100));
+        Host.Run(1.1f);
+        Assert.True(PlayerStatusManager.CanControl());                   // hidden and unlocked after displayTime
+        Assert.Equal(0, black.color.a);
+
+        player.transform.position = new Vector3(0, 0, 10); Host.Step();
+        player.transform.position = new Vector3(0, 0, 20); Host.Step();  // the trigger re-runs it
+        Assert.Equal(1, black.color.a);
+        Assert.Equal(Color.clear, Px((int)r.x, (int)r.y));
         Assert.True(r.x - 960 > 150);
         NoErrors();
     }

@@ -142,13 +142,12 @@ public class ItemsCameraTests
         {
             door = Add<DoorSolutionBehavior>(G("Door", new Vector3(5, 0, 0)));
             var sol = Solution(new Vector3(0, 0, -5), Ev(door.OpenDoor, () => solved++));
-            Holder("Key", new Vector3(0, 0, 2), sol);
-            Holder("Gem", new Vector3(0, 0, 2), Solution(new Vector3(90, 0, 90), Ev()));
+            Holder("Key", new Vector3(0, 0, 2), Solution(new Vector3(90, 0, 90), Ev()));
+            Holder("Gem", new Vector3(0, 0, 2), sol);
         });
         Press("XButton");
         Assert.Equal(("Gem", "Key"), (Sel, Prev));
-        Press("LButton");
-        Press("BButton");
+        Press("BButton"); // the newest, selected
         Run(0.9f);
         Assert.Equal(0, solved);
         Run(0.2f);
@@ -156,7 +155,7 @@ public class ItemsCameraTests
         Assert.True(cube.Solved);
         Assert.Equal(1, solved);
         Assert.Equal("pass", cube.GetComponent<Renderer>().material.name.Split(" ")[0]);
-        Assert.Equal(new[] { "Gem" }, Inv.Select(i => i.Name));
+        Assert.Equal(new[] { "Key" }, Inv.Select(i => i.Name));
         Assert.Equal("none", Sel);
         Assert.True(PlayerStatusManager.CanControl());
         Run(1f);
@@ -165,6 +164,11 @@ public class ItemsCameraTests
         Near(new Vector3(11, 0, 0), door.transform.position);
         Run(2f);
         Assert.Single(Cubes);
+        player.transform.position = new Vector3(0, 0, 10); // clear floor ahead: the item left is placed
+        Press("BButton");
+        Assert.Equal("KeyCube(Clone)", Cubes.Single(c => !c.Solved).name);
+        Run(1.1f);
+        Assert.True(PlayerStatusManager.CanControl());
     }
 
     [Fact]
@@ -278,30 +282,35 @@ public class ItemsCameraTests
     [Fact]
     public void J26_TaleHud()
     {
-        ItemSystem sys = null; ItemToUI move = null; TaleWeaponsScript w = null; Image bot = null; Text text = null;
+        ItemSystem sys = null; TaleWeaponsScript w = null; Image bot = null; Text text = null; GameObject pick = null;
         Scene(() =>
         {
             w = Add<TaleWeaponsScript>(player);
+            Add<BoxCollider>(G("PlayerCollider", default, player, "PlayerCollider"), c => c.isTrigger = true);
+            pick = G("BisonPickup", new Vector3(0, 0, 5));
+            Add<BoxCollider>(pick, c => c.isTrigger = true); Add<PickupItem>(pick, p => p.item_name = "bison");
             var hud = G("HUD");
             foreach (var (n, c) in new[] { ("bird", Color.blue), ("bison", Color.green), ("fox", Color.red) }) Img(n, hud).color = c;
             Img("orig", hud).transform.position = new Vector3(100, 50, 0);
             bot = Img("bot", hud);
             text = Txt("CurrentItemText", hud);
-            sys = Add<ItemSystem>(hud); move = Add<ItemToUI>(hud);
+            sys = Add<ItemSystem>(hud); Add<ItemToUI>(hud);
         });
         Image I(string n) => sys.ItemsUIDictionary[n].GetComponent<Image>();
-        sys.PickUpItemFunction("fox");
-        move.GetItem("fox", new Vector3(0, 0, 5));
-        Assert.Equal(("fox", "Current Tale: fox"), (sys.currentItem, text.text));
-        Assert.Equal(Color.red, bot.color);
-        Assert.Equal((true, false, false), (w.FoxEnabled, w.OwlEnabled, w.BisonEnabled));
-        Assert.Equal(new[] { 0f, 0f, 1f }, new[] { "bird", "bison", "fox" }.Select(n => I(n).color.a));
         var start = cam.GetComponent<Camera>().WorldToScreenPoint(new Vector3(0, 0, 5));
-        Host.Step(0.1f);
-        var mid = I("fox").transform.position;
-        Near(Vector3.Lerp(start, new Vector3(100, 50, 0), 0.33f), mid, 0.5f);
+        player.transform.position = new Vector3(0, 0, 4.5f); // walks into the pickup
+        Host.Step(0.02f);
+        Assert.True(pick == null);
+        Assert.Equal(("bison", "Current Tale: bison"), (sys.currentItem, text.text));
+        Assert.Equal(Color.green, bot.color);
+        Assert.Equal((false, false, true), (w.FoxEnabled, w.OwlEnabled, w.BisonEnabled));
+        Assert.Equal(new[] { 0f, 1f, 0f }, new[] { "bird", "bison", "fox" }.Select(n => I(n).color.a));
+        Host.Step(0.1f); // the icon slides from the pickup's place on screen to its slot
+        Near(Vector3.Lerp(start, new Vector3(100, 50, 0), 0.396f), I("bison").transform.position, 10); // the camera follows the player a little meanwhile
         Run(0.4f);
-        Near(new Vector3(100, 50, 0), I("fox").transform.position);
+        Near(new Vector3(100, 50, 0), I("bison").transform.position);
+        sys.PickUpItemFunction("fox");
+        Assert.Equal(Color.red, bot.color);
         sys.PickUpItemFunction("bird");
         Assert.Equal(Color.blue, bot.color);
         Assert.Equal((false, true), (w.FoxEnabled, w.OwlEnabled));

@@ -100,22 +100,16 @@ public class PropsTests
         var c = Object.FindObjectsOfType<cloudmovement>().Single();
         Assert.EndsWith("(Clone)", c.name); Assert.True(c.transform.position.z < 0); Assert.Equal(0.1f, c.speed);
         owl.TurnOffBobbing(); float y = owl.transform.position.y; Host.Run(0.3f); Assert.Equal(y, owl.transform.position.y);
-    }
 
-    [Fact]
-    public void SeeThroughWhenBehindObstacle()
-    {
-        Host.Reset();
-        var look = Go("Camera").AddComponent<Invisible_Behind_Obstacles>();
-        var wall = Go("Wall", 5); Box(wall, false); var r = wall.AddComponent<MeshRenderer>(); r.material.color = Color.blue;
-        Host.Step();
-        Assert.True(Invisible_Behind_Obstacles.Self.IsBehindObstacle(Vector3.zero, new Vector3(10, 0, 0)));
-        Assert.False(look.IsBehindObstacle(Vector3.zero, new Vector3(0, 10, 0)));
-        var tw = wall.AddComponent<TurnTransparentWhen>();
-        for (int i = 0; i < 10; i++) { tw.BeTransparent(); Host.Step(); }
+        // A pillar between the camera and the player is see-through while she stands behind it, then fades back.
+        var cam = Go("Main Camera", 10, 0, "MainCamera"); cam.AddComponent<Camera>(); cam.AddComponent<Invisible_Behind_Obstacles>();
+        var girl = Go("Girl", 0, 0, "Player"); Box(girl, false);
+        var pillar = Go("Pillar", 5); Box(pillar, false); var r = pillar.AddComponent<MeshRenderer>(); r.material.color = Color.blue;
+        Host.Run(0.5f);
         Assert.Equal(0.3f, r.material.color.a, 3); Assert.Equal("Transparent/Diffuse", r.material.shader.name);
+        girl.transform.position = new Vector3(0, 10, 0);
         Host.Run(0.2f);
-        Assert.Equal(Color.blue, r.material.color); Assert.Equal("Standard", r.material.shader.name); Assert.Null(wall.GetComponent<TurnTransparentWhen>());
+        Assert.Equal(Color.blue, r.material.color); Assert.Equal("Standard", r.material.shader.name); Assert.Null(pillar.GetComponent<TurnTransparentWhen>());
     }
 
     [Fact]

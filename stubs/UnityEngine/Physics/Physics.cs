@@ -59,10 +59,16 @@ namespace UnityEngine
 
         // The box (a ray when half is zero) swept along dir: a slab test against each collider grown by half.
         // Colliders the box starts inside are skipped, as in Unity; one it only touches is hit at distance 0.
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity)
+            => Hits(origin, Vector3.zero, direction, maxDistance).ToArray();
         static bool Cast(Vector3 o, Vector3 half, Vector3 dir, float max, out RaycastHit hit)
         {
-            hit = default; float best = float.PositiveInfinity;
-            float len = dir.magnitude; if (len == 0) return false;
+            hit = Hits(o, half, dir, max).OrderBy(h => h.distance).FirstOrDefault();
+            return hit.collider != null;
+        }
+        static IEnumerable<RaycastHit> Hits(Vector3 o, Vector3 half, Vector3 dir, float max)
+        {
+            float len = dir.magnitude; if (len == 0) yield break;
             dir = dir / len;
             foreach (var c in Colliders())
             {
@@ -75,10 +81,9 @@ namespace UnityEngine
                     float t1 = (lo - p) / d, t2 = (hi - p) / d;
                     tin = Math.Max(tin, Math.Min(t1, t2)); tout = Math.Min(tout, Math.Max(t1, t2));
                 }
-                if (miss || tin > tout || tin < -Eps || tin > max || tin >= best) continue;
-                best = tin; hit = new RaycastHit { collider = c, distance = Math.Max(0, tin) };
+                if (miss || tin > tout || tin < -Eps || tin > max) continue;
+                yield return new RaycastHit { collider = c, distance = Math.Max(0, tin) };
             }
-            return hit.collider != null;
         }
 
         // ---- the fixed step ----
