@@ -22,11 +22,12 @@ public class Invisible_Behind_Obstacles : MonoBehaviour
     // Update is called once per frame
     void Update ()
     {
+        Vector3 playerpos = player.transform.position;
         Vector3 campos = Camera.main.transform.position;
-        if (IsBehindObstacle(player.transform.position, campos))
+        if (IsBehindObstacle(playerpos, campos))
         {
             // Each obstacle between the player and the camera is held see-through while this lasts.
-            foreach (RaycastHit hit in Physics.RaycastAll(player.transform.position, campos - player.transform.position, Vector3.Distance(player.transform.position, campos)))
+            foreach (RaycastHit hit in Physics.RaycastAll(playerpos, campos - playerpos, Vector3.Distance(playerpos, campos)))
             {
                 if (hit.collider.GetComponent<Renderer>() == null)
                 {

@@ -74,8 +74,7 @@ public class PixelMask : MonoBehaviour
 
     public void FinishedCircles()
     {
-        // The texture is refilled and the overlay hidden before control is released.
-        ResetTexture();
+        // The overlay is hidden before control is released. doCircles refills the texture on its next use.
         RemoveTexture();
         PlayerStatusManager.SetConstraint(PlayerConstraints.Control, "PixelMaskLock", false);
     }
