@@ -60,13 +60,14 @@ namespace UnityEngine
         // The box (a ray when half is zero) swept along dir: a slab test against each collider grown by half.
         // Colliders the box starts inside are skipped, as in Unity; one it only touches is hit at distance 0.
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity)
-            => Hits(origin, Vector3.zero, direction, maxDistance).ToArray();
+            => Hits(origin, Vector3.zero, direction, maxDistance).Select(h => h.hit).ToArray();
         static bool Cast(Vector3 o, Vector3 half, Vector3 dir, float max, out RaycastHit hit)
         {
-            hit = Hits(o, half, dir, max).OrderBy(h => h.distance).FirstOrDefault();
+            // Ordered by the entry point itself, before the distance is clamped at 0.
+            hit = Hits(o, half, dir, max).OrderBy(h => h.tin).FirstOrDefault().hit;
             return hit.collider != null;
         }
-        static IEnumerable<RaycastHit> Hits(Vector3 o, Vector3 half, Vector3 dir, float max)
+        static IEnumerable<(RaycastHit hit, float tin)> Hits(Vector3 o, Vector3 half, Vector3 dir, float max)
         {
             float len = dir.magnitude; if (len == 0) yield break;
             dir = dir / len;
@@ -82,7 +83,7 @@ namespace UnityEngine
                     tin = Math.Max(tin, Math.Min(t1, t2)); tout = Math.Min(tout, Math.Max(t1, t2));
                 }
                 if (miss || tin > tout || tin < -Eps || tin > max) continue;
-                yield return new RaycastHit { collider = c, distance = Math.Max(0, tin) };
+                yield return (new RaycastHit { collider = c, distance = Math.Max(0, tin) }, tin);
             }
         }
 
