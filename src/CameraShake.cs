@@ -14,6 +14,7 @@ public class CameraShake : MonoBehaviour {
   public float BigMagnitude = 0.5f;
   private float defMag;
   private AudioSource myAudio;
+  private Vector3 offset;
   public List<AudioClip> RumbleSound = new List<AudioClip>();
 
   void Start()
@@ -29,11 +30,13 @@ public class CameraShake : MonoBehaviour {
   {
     float elapsed = 0.0f;
 
-    Vector3 originalCamPos = transform.position;
+    // A shake stopped by a newer one leaves its last offset on the camera; the rest position is
+    // taken without it.
+    Vector3 originalCamPos = transform.position - offset;
 
     while (elapsed < duration)
     {
-      if(myAudio != null)
+      if(myAudio != null && RumbleSound.Count > 0)
       {
         if(!myAudio.isPlaying)
         {
@@ -55,6 +58,7 @@ public class CameraShake : MonoBehaviour {
       x *= Magnitude * damper;
       y *= Magnitude * damper;
       z *= Magnitude * damper;
+      offset = new Vector3(x, y, z);
 
       transform.position = new Vector3(originalCamPos.x + x, originalCamPos.y + y, originalCamPos.z + z);   
 
@@ -66,6 +70,7 @@ public class CameraShake : MonoBehaviour {
     }
 
     transform.position = originalCamPos;
+    offset = Vector3.zero;
 
     // Big and small shakes overwrite Magnitude; it is put back to the value captured in Start once
     // a shake ends.
@@ -78,6 +83,7 @@ public class CameraShake : MonoBehaviour {
   public void ShakeStart(float dur)
   {
     duration = dur;
+    StopAllCoroutines();
     StartCoroutine(Shake());
   }
 
@@ -85,6 +91,7 @@ public class CameraShake : MonoBehaviour {
   {
     duration = dur;
     Magnitude = BigMagnitude;
+    StopAllCoroutines();
     StartCoroutine(Shake());
   }
 
@@ -92,6 +99,7 @@ public class CameraShake : MonoBehaviour {
   {
     duration = dur;
     Magnitude = SmallMagnitude;
+    StopAllCoroutines();
     StartCoroutine(Shake());
   }
 }

@@ -395,6 +395,9 @@ public class ItemsCameraTests
         ev.ShakeCamSmallForXSeconds(0.3f);
         Assert.InRange(Shake(30), 0.001f, 0.015f * 1.74f);
         Near(home, cam.transform.position);
+        sh.ShakeStart(0.3f); Host.Step(); sh.ShakeStart(0.3f);          // a shake asked for during one rests where it did
+        Shake(30);
+        Near(home, cam.transform.position);
         // A creature's hit shakes through the player's ScreenShake: the camera follow pauses under "ScreenShake" and resumes after.
         ss.Shake(0.2f, 0.5f);
         Assert.False(PlayerStatusManager.CanCamera());
@@ -404,6 +407,8 @@ public class ItemsCameraTests
         Assert.False(ss.is_shaking);
         Run(2f);
         Near(home, cam.transform.position, 0.2f);
+        sh.RumbleSound.Clear(); sh.ShakeStart(0.3f);                    // no rumble clips: a silent shake
+        Assert.True(Shake(20) > 0.5f);
     }
 
     // The rules under J22-J28: guards, wrap ends, refusals, hand-overs.
