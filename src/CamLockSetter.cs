@@ -12,8 +12,7 @@ public class CamLockSetter : MonoBehaviour {
     private CameraLogic cam;
 
     void Awake () {
-        // The camera lookup is delayed 0.25 s; a player entering before then would find cam still
-        // null.
+        // The camera lookup is delayed 0.25 s; a player entering before then looks it up at once.
         Invoke("GetCam", 0.25f);
 	}
 	
@@ -32,6 +31,7 @@ public class CamLockSetter : MonoBehaviour {
         if (otherObj.tag == "Player")
         {
             print(name);
+            if (cam == null) GetCam();
             // True locks the camera to LockPoint; false releases any lock.
             if (inTransHall == true)
             {

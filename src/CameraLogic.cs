@@ -89,6 +89,8 @@ public class CameraLogic : MonoBehaviour {
     CurrentCutscenePoint = targetPoint;
     cutsceneStartAngle = transform.rotation.eulerAngles;
     cutsceneStartPoint = transform.position;
+    travelTimer = 0.0f;
+    shotTimer = 0.0f;
     if (!cutsceneCam)
       cutsceneCam = true;
   }
@@ -400,7 +402,7 @@ public class CameraLogic : MonoBehaviour {
     }
     else
     {
-      transform.rotation = new Quaternion(0.0f, 90.0f, 0.0f, 0f);
+      transform.rotation = Quaternion.Euler(0.0f, 90.0f, 0.0f);
     }
 
     // Both rail and interaction entry and exit halt the player and restart the letterbox bars,

@@ -353,6 +353,7 @@ public class ItemsCameraTests
         Run(2.2f);
         Near(new Vector3(-20, 9, 0), cam.transform.position);
         camLogic.StartEndFollowLine(false);
+        Near(new Vector3(0, 90, 0), cam.transform.eulerAngles);
         Run(0.6f);
         Assert.Equal(new Vector3(0, 600, 0), top.transform.localPosition);
         var ev = new List<string>();
@@ -371,6 +372,16 @@ public class ItemsCameraTests
         camLogic.StartCoroutine(camLogic.FadeCam(1f, 1f, false));
         Run(1.2f);
         Assert.Equal(1f, camLogic.blackBox.color.a, 2);
+        // A lock zone entered at once still locks; a cutscene it cut short leaves the next one its whole travel.
+        var p3 = new CutsceneCamPoint(new Vector3(0, 20, 0), 1f, Vector3.zero, 0f, null) { TravelStartedEvent = E("t3"), DestinationReachedEvent = E("d3") };
+        camLogic.SetCutscenePoint(p3);
+        Run(0.5f);
+        Add<CamLockSetter>(G("NewZone", player.transform.position), s => s.LockPoint = new CameraLockPoint { LockPoint = lockT, TravelDur = 0.1f }).gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        Run(0.2f);
+        Near(lockT.position, cam.transform.position);
+        camLogic.SetCutscenePoint(p3);
+        Run(0.1f);
+        Near(lockT.position, cam.transform.position, 1f);
     }
 
     [Fact]
