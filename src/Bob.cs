@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class Bob : MonoBehaviour {
     public float y0;
+    float t0;
     bool bobbing;
     public float amplitude=0.8f;
     public float speed = 3.5f;
@@ -16,7 +17,7 @@ public class Bob : MonoBehaviour {
         if (bobbing==true){
             Vector3 modifiedPosition = transform.position;
             // Oscillates y0 ± amplitude; with speed 3.5 one cycle takes about 1.8 s.
-            modifiedPosition.y = y0 + amplitude * Mathf.Sin(speed * Time.time);
+            modifiedPosition.y = y0 + amplitude * Mathf.Sin(speed * (Time.time - t0));
 
             transform.position = modifiedPosition;
         }
@@ -29,9 +30,10 @@ public class Bob : MonoBehaviour {
 
     public void TurnOnBobbing()
     {
-        // Recaptures the base height so bobbing starts around the current position instead of
-        // jumping.
+        // Recaptures the base height and starts the swing at zero, so bobbing starts around the
+        // current position instead of jumping.
         y0 = transform.position.y;
+        t0 = Time.time;
         bobbing = true;
     }
 

@@ -9,7 +9,7 @@ public class ExPointBehavior : MonoBehaviour {
 
     private void OnEnable()
     {
-        transform.rotation = new Quaternion(0, 0, 0, 0);
+        transform.rotation = Quaternion.identity;
     }
 
     // Update is called once per frame

@@ -65,9 +65,9 @@ public class MaterialChangeManager : MonoBehaviour
             {
                 if (state)
                 {
-                    // Renderer.materials gives back a new array each time, so this comparison is
-                    // always unequal and the assignment always runs.
-                    if (item.GetComponent<Renderer>().materials != item.OnMats)
+                    // Renderer.sharedMaterials gives back a new array each time, so this comparison
+                    // is always unequal and the assignment always runs.
+                    if (item.GetComponent<Renderer>().sharedMaterials != item.OnMats)
                     {
                         Debug.Log(item.OnMats[0].name);
                         item.GetComponent<Renderer>().materials = item.OnMats;
@@ -75,11 +75,11 @@ public class MaterialChangeManager : MonoBehaviour
                 }
                 else
                 {
-                    if (item.GetComponent<Renderer>().material != item.OffMat)
+                    if (item.GetComponent<Renderer>().sharedMaterial != item.OffMat)
                     {
 
                         // Fills every slot with OffMat so multi-material meshes switch completely.
-                        Material[] temp = new Material[item.GetComponent<Renderer>().materials.Length];
+                        Material[] temp = new Material[item.GetComponent<Renderer>().sharedMaterials.Length];
                         for (int i = 0; i < temp.Length; i++)
                         {
                             temp[i] = item.OffMat;

@@ -14,8 +14,9 @@ public class TurnTransparentWhen : MonoBehaviour
     
     void Start()
     {
-        // BeTransparent, called right after AddComponent, has already saved the own shader.
-        if (m_OldShader == null) m_OldShader = GetComponent<Renderer>().material.shader;
+        // BeTransparent, called right after AddComponent, has already saved the own shader; else it
+        // is called here, so a later call only resets the transparency.
+        if (m_OldShader == null) BeTransparent();
     }
     
     public void BeTransparent()

@@ -87,6 +87,7 @@ public class PropsTests
         Near(new Vector2(0.2f, -0.2f), water.material.mainTextureOffset);
         Assert.Equal((System.Math.Sin(Time.time * 2 * System.Math.PI) + 1) / 2, rune.material.GetColor("_EmissionColor").r, 3);
         Assert.Equal(0, Object.FindObjectsOfType<cloudmovement>().Length);
+        Host.Run(0.15f); Assert.InRange(owl.transform.position.y, 5f, 5.3f); // bobbing starts from its height
         PlayerStaticFuntions.Self.transform.position = new Vector3(1, 0, 0);
         float lo = 9, hi = 0, clo = 9, chi = 0;
         for (int i = 0; i < 120; i++)
@@ -110,6 +111,9 @@ public class PropsTests
         girl.transform.position = new Vector3(0, 10, 0);
         Host.Run(0.2f);
         Assert.Equal(Color.blue, r.material.color); Assert.Equal("Standard", r.material.shader.name); Assert.Null(pillar.GetComponent<TurnTransparentWhen>());
+        var tw = pillar.AddComponent<TurnTransparentWhen>(); Host.Step(); tw.BeTransparent(); // called after its Start
+        Assert.Equal("Transparent/Diffuse", r.material.shader.name);
+        Host.Run(0.2f); Assert.Equal(Color.blue, r.material.color);
     }
 
     [Fact]
@@ -206,9 +210,11 @@ public class PropsTests
 
         var look = Go("Look").AddComponent<MouseLook>(); var body = look.gameObject.AddComponent<Rigidbody>();
         var yaw = Go("Yaw").AddComponent<MouseLook>(); yaw.axes = MouseLook.RotationAxes.MouseX;
+        var pitch = Go("Pitch").AddComponent<MouseLook>(); pitch.axes = MouseLook.RotationAxes.MouseY;
         Host.SetAxis("Mouse X", 1); Host.SetAxis("Mouse Y", 1); Host.Run(0.5f);
         Assert.True(body.freezeRotation);
         Assert.Equal(300f, look.transform.localEulerAngles.x, 2); Assert.Equal(90f, look.transform.localEulerAngles.y, 2);
         Assert.Equal(90f, yaw.transform.eulerAngles.y, 2); Assert.Equal(0f, yaw.transform.eulerAngles.x, 2);
+        Near(new Vector3(300, 0, 0), pitch.transform.localEulerAngles);
     }
 }

@@ -21,6 +21,10 @@ namespace UnityEngine
             set { mats = value?.ToArray() ?? new Material[0]; }
         }
 
+        // The shared ones are read without copies.
+        public Material[] sharedMaterials => mats.ToArray();
+        public Material sharedMaterial => mats.Length == 0 ? null : mats[0];
+
         public Material material
         {
             get { if (mats.Length == 0) mats = new[] { new Material(Shader.Find("Standard")) { owner = this } }; return materials[0]; }
