@@ -30,9 +30,7 @@ public class BunDrumButtonLogic : MonoBehaviour
 
     void Update ()
     {
-        // A fixed amount each frame with no deltaTime, so the speed on screen follows the frame
-        // rate.
-        transform.position -= new Vector3(BunDrumController.ButtonMoveSpeed, 0, 0);
+        transform.position -= new Vector3(BunDrumController.ButtonMoveSpeed * Time.deltaTime, 0, 0);
 	}
 
     void OnTriggerEnter2D(Collider2D otherObj)
@@ -67,8 +65,7 @@ public class BunDrumButtonLogic : MonoBehaviour
 
         if (otherObj.tag == "BunDrumOuterTarget")
         {
-            // Sets true on leaving the outer target, so once entered, OuterInOuter stays true.
-            CollisionPosDic[ButtonColPos.OuterInOuter] = true;
+            CollisionPosDic[ButtonColPos.OuterInOuter] = false;
         }
     }
 }

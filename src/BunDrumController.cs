@@ -10,9 +10,10 @@ public class BunDrumController : MonoBehaviour
     //Logic
     public static bool BunDrumRunning = false;
     /// <summary>
-    /// Static, so every button in the scene reads the same speed.
+    /// Static, so every button in the scene reads the same speed, in units a second (5 a frame at
+    /// the 30 fps SceneLoader sets).
     /// </summary>
-    public static float ButtonMoveSpeed = 5;
+    public static float ButtonMoveSpeed = 150;
     public float TimeBetweenCharRead = 0.35f;
     private float charTimer = 0f;
 
@@ -44,11 +45,7 @@ public class BunDrumController : MonoBehaviour
 
     }
 
-	/// <summary>
-	/// Runs in FixedUpdate, so GetKeyDown and GetButtonDown can miss a press or see it twice,
-	/// depending on the frame timing.
-	/// </summary>
-	void FixedUpdate ()
+	void Update ()
     {
         //Testing Controls
         if(Input.GetKeyDown(KeyCode.Alpha8))
@@ -528,6 +525,12 @@ public class BunDrumController : MonoBehaviour
                 }
                 #endregion
             }
+            // Passed every zone unpressed: it leaves the list so the next prompt can be judged.
+            else if (currentBut.CollisionPosDic[ButtonColPos.TruePastTrue])
+            {
+                Destroy(activeButtonList[0], 0.1f);
+                activeButtonList.RemoveAt(0);
+            }
         }
     }
     #endregion
@@ -569,8 +572,8 @@ public class BunDrumController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only buttons still in the list are destroyed; ones already removed by a press are on their
-    /// own 0.1 s delay.
+    /// Only buttons still in the list are destroyed; ones already removed, pressed or passed, are on
+    /// their own 0.1 s delay.
     /// </summary>
     private void DestroyAllButtons()
     {

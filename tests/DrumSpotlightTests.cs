@@ -10,7 +10,7 @@ using static TestKit;
 
 public class DrumSpotlightTests
 {
-    // Prompts in spawn order, recorded as they appear; the drum game runs in FixedUpdate, so frames are one fixed step.
+    // Prompts in spawn order, recorded as they appear; frames are one fixed step.
     static readonly List<BunDrumButtonLogic> seen = new List<BunDrumButtonLogic>();
     static void S(int n = 1)
     {
@@ -31,7 +31,7 @@ public class DrumSpotlightTests
     static BunDrumController DrumScene(string verse)
     {
         Host.Reset(); ClearPlayerState(); seen.Clear();
-        BunDrumController.BunDrumRunning = false; BunDrumController.ButtonMoveSpeed = 5;
+        BunDrumController.BunDrumRunning = false; BunDrumController.ButtonMoveSpeed = 250;
         var ui = Add<UIUtilityFunctions>(G("UI"));
         ui.DrumUI = Add<BunDrumUILogic>(G("DrumUI"));
         for (int i = 0; i < 2; i++) { var im = Img("DrumImg" + i); im.enabled = false; ui.DrumUI.UIObjects.Add(im); }
@@ -64,11 +64,13 @@ public class DrumSpotlightTests
     {
         var c = DrumScene(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Verse1.txt")));
         var ui = UIUtilityFunctions.Self.DrumUI.UIObjects;
-        Alpha8();
+        Host.SetKey(KeyCode.Alpha8, true); Host.Step(0.04f); Host.SetKey(KeyCode.Alpha8, false); S();   // a long frame: one press, one toggle
         Assert.True(BunDrumController.BunDrumRunning && ui.All(i => i.enabled));
         Judge(0, 0, "Jump", "Perfect!");                  // A over the true target
         Assert.Same(c.ButtonSpawnPoint, seen[0].transform.parent);
         Assert.True(seen[1].transform.position.x < 500);    // the next one slides in from the spawn point
+        float x1 = seen[1].transform.position.x; Host.Step(0.01f);
+        Assert.Equal(x1 - 2.5f, seen[1].transform.position.x, 3);   // 250 units a second at any frame rate
         S(5);
         Assert.True(seen[0] == null);                       // judged prompts go
         Judge(1, 30, "BButton", "Good!");                 // B in the inner zone
@@ -104,10 +106,8 @@ public class DrumSpotlightTests
         S(10);
         Tap("Jump");                                        // far from every zone: not judged
         Assert.Empty(Host.Logs);
-        Judge(1, 0, "YButton", "Ouch!");                    // Y over the target, but the passed A is judged first
-        Assert.True(seen[0].transform.position.x < -200);
-        Tap("YButton");
-        Assert.Equal("LOG: Perfect!", Last);
+        Judge(1, 0, "YButton", "Perfect!");                 // Y over the target: the A let pass left the list unjudged
+        Assert.True(seen[0] == null);
         S(20);
         Assert.Equal(2, seen.Count);
         Assert.Equal("LOG: Verse1 Is Done Man", Last);
