@@ -74,14 +74,7 @@ public class EndlessBunnerController : MonoBehaviour {
 		if (Input.GetKeyDown(KeyCode.Alpha7)) {
             
         }
-	}
-
-    void FixedUpdate() {
-        if (Input.GetKeyDown(KeyCode.Alpha0) && EndlessBunnerRunning == false) {
-            
-        }
-        // Alpha0 toggles rock immunity, but it is checked in FixedUpdate, so presses can be
-        // missed.
+        // Alpha0 toggles rock immunity.
         if (Input.GetKeyDown(KeyCode.Alpha0))
         {
             if (RocksDontHurt == false)
@@ -91,6 +84,12 @@ public class EndlessBunnerController : MonoBehaviour {
             else {
                 RocksDontHurt = false;
             }
+        }
+	}
+
+    void FixedUpdate() {
+        if (Input.GetKeyDown(KeyCode.Alpha0) && EndlessBunnerRunning == false) {
+            
         }
         if (EndlessBunnerRunning == true)
         {
@@ -104,6 +103,8 @@ public class EndlessBunnerController : MonoBehaviour {
         if (Lives <= 0)
         {
             EndlessBunnerRunning = false;
+            CancelInvoke("SpawnDrum");
+            CancelInvoke("EndEndlessBunner");
             respawn.RespawnScreen.CrossFadeAlpha(1f,0.25f, true);
             Invoke("LoseAndReset", 0.75f);
         }
@@ -155,6 +156,7 @@ public class EndlessBunnerController : MonoBehaviour {
         distDropped = 0;
         lowerTimer = 0;
         bunnerTimer = 0;
+        drumSpawned = false;
         // Rocks are not destroyed here; their timers are expired so each removes itself on its
         // next Update.
         DestroyAllRocks();

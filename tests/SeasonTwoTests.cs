@@ -341,9 +341,11 @@ public class SeasonTwoTests
         Assert.Equal(3, EndlessBunnerController.Lives);
         Assert.False(Life(0, true).enabled);
         Assert.True(Life(0, false).enabled);
-        Host.SetKey(KeyCode.Alpha0, true); Host.Step(0.02f); Host.SetKey(KeyCode.Alpha0, false);
+        Host.SetKey(KeyCode.Alpha0, true); Host.Step(0.04f); Host.SetKey(KeyCode.Alpha0, false);
         Assert.True(e.RocksDontHurt);
         Host.Run(4f);
+        Assert.True(EndlessBunnerController.EndlessBunnerRunning && GameObject.Find("Drum(Clone)") == null);   // the lost run's drum and end are off
+        Host.Run(1f);
         Assert.NotNull(GameObject.Find("Drum(Clone)"));
         Host.Run(3f);
         Assert.Equal(3, EndlessBunnerController.Lives);
@@ -556,7 +558,7 @@ public class SeasonTwoTests
             crate.transform.position = new Vector3(5, 1, 0);
         });
         void Hit(GameObject who) { rock.transform.position = who.transform.position; Host.Step(0.02f); rock.transform.position = Vector3.forward * 50; Host.Step(0.02f); }
-        void Key() { Host.SetKey(KeyCode.Alpha0, true); Host.Step(0.02f); Host.SetKey(KeyCode.Alpha0, false); Host.Step(0.02f); }
+        void Key() { Host.SetKey(KeyCode.Alpha0, true); Host.Step(0.04f); Host.SetKey(KeyCode.Alpha0, false); Host.Step(0.02f); }
         Hit(player);
         e.StartEndlessBunner();
         Hit(crate);
@@ -591,7 +593,7 @@ public class SeasonTwoTests
         Assert.Equal(0, sand.position.y, 4);
         Assert.Equal(y + drop + 0.1f, player.transform.position.y, 4);
         Assert.Equal(1, EndlessBunnerController.Lives);
-        Host.SetKey(KeyCode.Alpha0, true); Host.Step(0.02f); Host.SetKey(KeyCode.Alpha0, false);
+        Host.SetKey(KeyCode.Alpha0, true); Host.Step(0.04f); Host.SetKey(KeyCode.Alpha0, false);
         Host.Run(0.15f);
         Assert.Equal(0, Rocks());
         Until(() => GameObject.Find("Drum(Clone)") != null, 9);
