@@ -34,10 +34,8 @@ public class TransitionLogic : MonoBehaviour {
 			Debug.LogWarning("ERROR: can't find respawncodenet!");
 	}
 	
-	/// <summary>
-	/// Time.deltaTime inside FixedUpdate is the fixed step, so the timers count physics steps.
-	/// </summary>
-	void FixedUpdate () {
+	// Update is called once per frame: the use button is read here, once per press
+	void Update () {
 
 		// Use is ignored while any door transition runs or while the player is transformed.
 		if(pInRange && !PlayerStatusManager.GoingThroughDoor && !PlayerStatusManager.Transformed)
@@ -50,6 +48,12 @@ public class TransitionLogic : MonoBehaviour {
                 PlayerStatusManager.SetConstraint(PlayerConstraints.Control, "DoorLock", true);
 			}
 		}
+	}
+
+	/// <summary>
+	/// Time.deltaTime inside FixedUpdate is the fixed step, so the timers count physics steps.
+	/// </summary>
+	void FixedUpdate () {
 
 		if(openDoor)
 		{
@@ -93,7 +97,7 @@ public class TransitionLogic : MonoBehaviour {
             {
                 // Once DoorCloseDur has passed, the unfade starts after fadetime more seconds.
                 respawn.UnfadeAfterTime(fadetime);
-                GetComponent<Collider>().isTrigger = true;
+                GetComponent<Collider>().isTrigger = false;
                 doorCloseTimer = 0;
                 closeDoor = false;
             }

@@ -256,7 +256,7 @@ public class ItemsCameraTests
         PlayerStatusManager.Transformed = false;
         Press("XButton");
         Assert.False(PlayerStatusManager.CanControl());
-        Run(0.8f);
+        Run(0.82f); // the door's timers start on the physics step after the press's frame
         Assert.True(PlayerStatusManager.GoingThroughDoor);
         Run(1f);
         Assert.Equal(40, player.transform.position.x, 3);
@@ -271,12 +271,15 @@ public class ItemsCameraTests
         Assert.False(icon.activeSelf);
         Run(1.5f);
         Assert.Equal(0f, screen.color.a, 3);
+        Assert.False(a.GetComponent<Collider>().isTrigger || b.GetComponent<Collider>().isTrigger); // both doors closed solid
         Near(new Vector3(29.5f, 4, 1.5f), cam.transform.position, 1f);
         // Back through door B with E (key up).
         player.transform.position = new Vector3(40, 0, 1);
         Run(0.04f);
         Host.SetKey(KeyCode.E, true); Run(0.04f); Host.SetKey(KeyCode.E, false); Run(4f);
         Near(new Vector3(0, 0, 8), player.transform.position);
+        Host.SetButton("XButton", true); Host.Step(0.01f); Host.SetButton("XButton", false); Host.Step(0.01f); // a press in a frame with no physics step
+        Assert.False(PlayerStatusManager.CanControl());
     }
 
     [Fact]
