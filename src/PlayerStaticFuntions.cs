@@ -157,7 +157,7 @@ public class PlayerStaticFuntions : MonoBehaviour
             Debug.DrawRay(transform.position, amDir * amSpeed, Color.red);
 
             amCurrent += Time.deltaTime;
-            transform.position += new Vector3(amDir.x * amSpeed, myRB.velocity.y, amDir.z * amSpeed);
+            transform.position += new Vector3(amDir.x * amSpeed, 0, amDir.z * amSpeed);
         }
         else
         {
@@ -298,12 +298,12 @@ public class PlayerStaticFuntions : MonoBehaviour
         if(CombatManager.lockedEnemy == null)
         {
             if(CombatManager.closestEnemy != null)
-                myFacing.transform.forward = new Vector3(CombatManager.closestEnemy.transform.position.x - myFacing.transform.position.x, myFacing.transform.position.y, 
+                myFacing.transform.forward = new Vector3(CombatManager.closestEnemy.transform.position.x - myFacing.transform.position.x, 0, 
             CombatManager.closestEnemy.transform.position.z - myFacing.transform.position.z);
         }
         else
         {
-            myFacing.transform.forward = new Vector3(CombatManager.lockedEnemy.transform.position.x - myFacing.transform.position.x, myFacing.transform.position.y,
+            myFacing.transform.forward = new Vector3(CombatManager.lockedEnemy.transform.position.x - myFacing.transform.position.x, 0,
                 CombatManager.lockedEnemy.transform.position.z - myFacing.transform.position.z);
         }
     }

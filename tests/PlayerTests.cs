@@ -359,6 +359,9 @@ public class PlayerTests
         Assert.Equal("key", ui.SelectedIcon.sprite.name); Assert.Same(key.Icon, fn.GetInventorySprite(0));
         fn.RemoveItemFromInventory(key);
         Assert.Empty(player.GetComponent<InventoryLogic>().ItemList); Assert.Equal("none", ui.SelectedIcon.sprite.name); NoErrors();
+        player.transform.position = new Vector3(-4, 4, -4); rb.velocity = Vector3.zero; Step(); // in the air, the enemy 4 ahead and 3 below
+        fn.RotatePlayerToTarget(); Assert.Equal(0, Fwd.y, 3); // turned level
+        fn.AttackMovement(0.2f, 0.1f); Run(0.1f); Assert.InRange(Pos.y, 3.6f, 4f); // falls only as its own fall has it
     }
 
     [Fact]
