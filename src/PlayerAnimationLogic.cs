@@ -158,6 +158,9 @@ public class PlayerAnimationLogic : MonoBehaviour {
         // only by the previous animation do not carry over.
         spineAnimationState.Start += delegate {     //resets the skeleton when a new anim is entered, leads to smoother transition between anims
             skeleton.SetToSetupPose();
+            // A drum beat cut short by the new entry keeps no handlers to beat or end on it.
+            spineAnimationState.Event -= paigeDrumDel;
+            spineAnimationState.Complete -= drumEndDel;
         };
 
         // The step handler is attached once here. StepEnd detaches it, and nothing shown attaches
@@ -354,9 +357,9 @@ public class PlayerAnimationLogic : MonoBehaviour {
     /// <param name="clip">Clip.</param>
     /// <param name="speed">Speed.</param>
     public void ChangePlayerAnimation(PaigeAnimation clip, float speed = 1f){
-        // Only the main skeleton's TimeScale is set. The bunny state keeps whatever value Update
-        // last gave it.
+        // Both skeletons take the speed, so neither keeps the run speed Update last gave it.
         spineAnimationState.TimeScale = speed;
+        spineBunAnimationState.TimeScale = speed;
 		switch (clip) {
 		case PaigeAnimation.Idle:
 			if (!PlayerStatusManager.Transformed) {
@@ -422,15 +425,14 @@ public class PlayerAnimationLogic : MonoBehaviour {
 
             case PaigeAnimation.Jump:
                 if (!PlayerStatusManager.Transformed) {
-                    // This is subscribed before SetAnimation so the handler can fire if a previous
-                    // entry ends. It then removes itself, which means it may never run for this
-                    // jump's own end.
-                    spineAnimationState.End += jumpEndDel;
                     if (PlayerStatusManager.HasBook) {
                         spineAnimationState.SetAnimation (0, JumpAni, false);
                     } else {
                         spineAnimationState.SetAnimation (0, JumpNoBookAni, false);
                     }
+                    // Subscribed after SetAnimation, so the previous entry's End does not take the
+                    // handler: it runs at this jump's own end.
+                    spineAnimationState.End += jumpEndDel;
                 } else {
                     // The bunny jump loops, unlike the non-looping normal jump, and has no end
                     // handler.
@@ -445,12 +447,13 @@ public class PlayerAnimationLogic : MonoBehaviour {
                 spineAnimationState.Complete += transformDel;
                 break;
 
-           // Handlers are added per beat and removed when they fire. If they were subscribed
-           // permanently they would also fire for every other animation's events.
+           // Handlers are added per beat and removed when they fire, or when a new entry starts
+           // first. If they were subscribed permanently they would also fire for every other
+           // animation's events.
            case PaigeAnimation.DrumBeat:                                //events (events = certain frames) are added here rather than constant referencing
+                spineAnimationState.SetAnimation (0, DrumBeatAni, false);
 			   spineAnimationState.Event += paigeDrumDel;				//as the animation used to play on repeat so adding this up the top would lead to
                 spineAnimationState.Complete += drumEndDel;				//constant ending and beating of the drum
-                spineAnimationState.SetAnimation (0, DrumBeatAni, false);
                 break;
 
 			case PaigeAnimation.DrumRun:

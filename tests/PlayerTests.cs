@@ -273,6 +273,8 @@ public class PlayerTests
         Assert.False(beat.isPlaying);
         Run(0.14f); Assert.True(beat.isPlaying); Assert.False(CanControl());
         Run(0.3f); Assert.True(CanControl()); Assert.True(PAL.CanChangeState);
+        beat.Stop(); PAL.CanChangeState = false; anim.ChangePlayerAnimation(PaigeAnimation.DrumBeat); anim.ChangePlayerAnimation(PaigeAnimation.Run);
+        Run(0.6f); Assert.False(beat.isPlaying || PAL.CanChangeState); // a beat cut short neither beats nor ends on the run's step and end
 
         SetConstraint(PC.Control, "Interaction", true); PAL.CanChangeState = false;
         anim.ChangePlayerAnimation(PaigeAnimation.InteractEnd); Run(0.2f);
@@ -285,6 +287,8 @@ public class PlayerTests
         Run(0.14f);
         Assert.True(Transformed); Assert.True(tParts.isPlaying); Assert.Equal(1, player.GetComponent<BoxCollider>().size.y);
         Assert.True(bun.enabled); Assert.Equal(1, Count("PaigeTransform")); NoErrors();
+        anim.SkelBunAni.state.TimeScale = 0.05f; anim.ChangePlayerAnimation(PaigeAnimation.Idle); // as a slow bunny run leaves it
+        Assert.Equal(("bun_idle", 1f), (Clip(anim.SkelBunAni), anim.SkelBunAni.state.TimeScale));
     }
 
     [Fact]
