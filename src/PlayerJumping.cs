@@ -107,11 +107,13 @@ public class PlayerJumping : MonoBehaviour {
                 }
             }
             if (PlayerStatusManager.CanJump() && PlayerStatusManager.CanControl()) {
-                // Releasing the button early sets upward speed to zero, which gives the short hop.
+                // Releasing the button early sets upward speed to zero, which gives the short hop,
+                // and uses up the jump time, so the next jump also waits for the ground cooldown.
                 if (!Input.GetButton("Jump") && jumpTimer < MaxJumpLength && jumpStarted) {         //stops paige from still jumping up
                     if (myRB.velocity.y > 0) {                                                           //if she lets go of the jump too early
                         myRB.velocity = new Vector3(myRB.velocity.x, 0, myRB.velocity.z);
                     }
+                    jumpTimer = MaxJumpLength;
                 }
                 // Marks the jump as started once airborne with time on the jump timer. The sound
                 // plays only on that first transition.

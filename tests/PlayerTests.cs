@@ -129,6 +129,9 @@ public class PlayerTests
         Assert.Equal(1, Pos.y, 2); Assert.Equal(lands + 1, Count("PaigeLand")); Assert.Equal("idle_nb", Clip(anim.SkelAni));
         Host.SetButton("Jump", true); Run(0.6f); Host.SetButton("Jump", false);  // a full-length jump goes higher
         Assert.True(Pos.y > 2.5f); Until(() => OnGround, 3); Assert.Equal(2, Count("PaigeJump"));
+        Run(0.5f); Host.SetButton("Jump", true); Run(0.1f); Host.SetButton("Jump", false); Run(0.1f);
+        Host.SetButton("Jump", true); Until(() => OnGround, 2); Run(0.1f); // a short jump, held again as it lands
+        Assert.True(OnGround && rb.velocity.y <= 0); Host.SetButton("Jump", false); // the ground cooldown holds the next jump
 
         SetConstraint(PC.Control, "LandingLock", true); PAL.CanChangeState = false;
         animator.Play("Landing"); animator.Play("Idle");
