@@ -129,6 +129,9 @@ public class PlayerTests
         Assert.Equal(1, Pos.y, 2); Assert.Equal(lands + 1, Count("PaigeLand")); Assert.Equal("idle_nb", Clip(anim.SkelAni));
         Host.SetButton("Jump", true); Run(0.6f); Host.SetButton("Jump", false);  // a full-length jump goes higher
         Assert.True(Pos.y > 2.5f); Until(() => OnGround, 3); Assert.Equal(2, Count("PaigeJump"));
+        Run(0.5f); Host.SetButton("Jump", true); Run(0.1f); Host.SetButton("Jump", false); Run(0.1f);
+        Host.SetButton("Jump", true); Until(() => OnGround, 2); Run(0.1f); // a short jump, held again as it lands
+        Assert.True(OnGround && rb.velocity.y <= 0); Host.SetButton("Jump", false); // the ground cooldown holds the next jump
 
         SetConstraint(PC.Control, "LandingLock", true); PAL.CanChangeState = false;
         animator.Play("Landing"); animator.Play("Idle");
@@ -273,6 +276,8 @@ public class PlayerTests
         Assert.False(beat.isPlaying);
         Run(0.14f); Assert.True(beat.isPlaying); Assert.False(CanControl());
         Run(0.3f); Assert.True(CanControl()); Assert.True(PAL.CanChangeState);
+        beat.Stop(); PAL.CanChangeState = false; anim.ChangePlayerAnimation(PaigeAnimation.DrumBeat); anim.ChangePlayerAnimation(PaigeAnimation.Run);
+        Run(0.6f); Assert.False(beat.isPlaying || PAL.CanChangeState); // a beat cut short neither beats nor ends on the run's step and end
 
         SetConstraint(PC.Control, "Interaction", true); PAL.CanChangeState = false;
         anim.ChangePlayerAnimation(PaigeAnimation.InteractEnd); Run(0.2f);
@@ -285,6 +290,8 @@ public class PlayerTests
         Run(0.14f);
         Assert.True(Transformed); Assert.True(tParts.isPlaying); Assert.Equal(1, player.GetComponent<BoxCollider>().size.y);
         Assert.True(bun.enabled); Assert.Equal(1, Count("PaigeTransform")); NoErrors();
+        anim.SkelBunAni.state.TimeScale = 0.05f; anim.ChangePlayerAnimation(PaigeAnimation.Idle); // as a slow bunny run leaves it
+        Assert.Equal(("bun_idle", 1f), (Clip(anim.SkelBunAni), anim.SkelBunAni.state.TimeScale));
     }
 
     [Fact]
@@ -359,6 +366,9 @@ public class PlayerTests
         Assert.Equal("key", ui.SelectedIcon.sprite.name); Assert.Same(key.Icon, fn.GetInventorySprite(0));
         fn.RemoveItemFromInventory(key);
         Assert.Empty(player.GetComponent<InventoryLogic>().ItemList); Assert.Equal("none", ui.SelectedIcon.sprite.name); NoErrors();
+        player.transform.position = new Vector3(-4, 4, -4); rb.velocity = Vector3.zero; Step(); // in the air, the enemy 4 ahead and 3 below
+        fn.RotatePlayerToTarget(); Assert.Equal(0, Fwd.y, 3); // turned level
+        fn.AttackMovement(0.2f, 0.1f); Run(0.1f); Assert.InRange(Pos.y, 3.6f, 4f); // falls only as its own fall has it
     }
 
     [Fact]
