@@ -49,7 +49,7 @@ public class CutscenePerformer : MonoBehaviour
     }
 
     //Calls the next event if the player hits the interact key while a cutscene plays.
-    private void FixedUpdate()
+    private void Update()
     {
         if (Input.GetButtonDown("XButton") && cutSceneActive)
         {
@@ -103,13 +103,12 @@ public class CutscenePerformer : MonoBehaviour
             //Finds the first and last items in the event series.
             for (int i = 0; i < interactions.InteractionList.Count; i++)
             {
-                // If firstEvent equals lastEvent, the else-if leaves lastEvent unset from that
-                // entry. Names not found leave the indices at their previous values.
+                // Names not found leave the indices at their previous values.
                 if (interactions.InteractionList[i].InteractionName == cutScenes[currentCut].firstEvent)
                 {
                     currentEvent = i;
                 }
-                else if(interactions.InteractionList[i].InteractionName == cutScenes[currentCut].lastEvent)
+                if(interactions.InteractionList[i].InteractionName == cutScenes[currentCut].lastEvent)
                 {
                     lastEvent = i;
                 }

@@ -206,6 +206,11 @@ public class ItemsCameraTests
         Assert.True(PlayerStatusManager.CanControl());
         Assert.Equal(new Vector3(0, 600, 0), top.transform.localPosition);
         Assert.True(Logged("Meet Event #3: Bye is complete."));
+        perf.cutScenes.Add(new Cutscene { cutSceneName = "Solo", firstEvent = "Later", lastEvent = "Later" }); // one event
+        perf.CutsceneStart();
+        Assert.Equal(("Later", false), (shown.text, PlayerStatusManager.CanControl()));
+        Run(0.6f); Host.SetButton("XButton", true); Host.Step(0.005f); Host.SetButton("XButton", false); Run(0.3f); // a frame with no physics step
+        Assert.True(perf.cutScenes[1].wasViewed && PlayerStatusManager.CanControl());
         perf.CutsceneStart();
         Assert.True(PlayerStatusManager.CanControl());
         il.Perform("Later");
