@@ -45,9 +45,6 @@ public class PauseLogic : MonoBehaviour {
     // Use this for initialization
     void Start () {
 
-        //Grabs reference to our loadingUtility script
-        loadingUtility = GameObject.Find("CrossLevelObject").GetComponent<SceneLoader>();
-
         foreach(MenuUIState state in UIStatesList)
         {
             // Dictionary.Add throws on a repeated StateName, so each name in the list must be
@@ -57,6 +54,9 @@ public class PauseLogic : MonoBehaviour {
 		if (SceneLoader.Self == null) {
 			Instantiate (SceneLoaderObj);
 		}
+
+        //Grabs reference to our loadingUtility script
+        loadingUtility = SceneLoader.Self;
 	}
 	
 	// Update is called once per frame

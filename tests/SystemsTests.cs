@@ -125,6 +125,10 @@ public class SystemsTests
         gs = GameObject.Find("GlobalScripts");
         resume.GetComponent<PauseMenuUtilityFunctions>().ReloadLevel(); Host.Run(2.5f); // a second reload loads again
         Assert.False(gs); Assert.True(GameObject.Find("GlobalScripts")); Assert.Equal("Level1", SceneManager.GetActiveScene().name);
+        Host.Reset();                                            // no loader in the scene: the pause logic makes its own
+        var lp = Host.Prefab("CrossLevelObject"); lp.AddComponent<SceneLoader>();
+        Global().gameObject.AddComponent<PauseLogic>().SceneLoaderObj = lp;
+        Host.Step(); Press("StartButton"); Assert.Equal(0f, Time.timeScale); TestKit.NoErrors();
     }
 
     [Fact]
