@@ -145,11 +145,12 @@ public class SceneLoader : MonoBehaviour {
   }
 
   public void LoadLevelAfterXSeconds(string level, float sec, bool fadeAtStart) {
-    // If a load is already running, a second call reuses that operation. It still overwrites
-    // levelToLoad and the timer. A finished one (kept when the level reloaded itself) is replaced.
+    // If a load is already running, a second call reuses that operation and its level. It still
+    // overwrites the timer. A finished one (kept when the level reloaded itself) is replaced.
     if (async == null || async.isDone) {
       async = SceneManager.LoadSceneAsync(level, LoadSceneMode.Additive);
       async.allowSceneActivation = false;
+      levelToLoad = level;
     }
 
     if (fadeAtStart) {
@@ -158,7 +159,6 @@ public class SceneLoader : MonoBehaviour {
     }
 
     currentScene = SceneManager.GetActiveScene().name;
-    levelToLoad = level;
 
     loadingLevel = true;
     levelLoadDur = sec;

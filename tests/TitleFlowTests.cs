@@ -140,6 +140,9 @@ public class TitleFlowTests
         Host.Step(Dt);
         Assert.Equal("MainMenu", Active);
         Assert.Same(sl, Assert.Single(Object.FindObjectsOfType<SceneLoader>()));
+        sl.LoadLevelAfterXSeconds("Credits", 0.5f, false); sl.LoadLevelAfterXSeconds("Preamble", 0.5f, false); // another level asked meanwhile
+        Run(1f);
+        Assert.Equal(("Credits", false), (Active, sl.loadingLevel));
     }
 
     [Fact]
