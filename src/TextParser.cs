@@ -69,7 +69,7 @@ public class TextParser : MonoBehaviour {
         if (File.Exists(IdaFilePath))
         {
             // fileContents is shared by all four readers and only holds the file read last.
-            fileContents = File.ReadAllText(IdaFilePath);
+            fileContents = File.ReadAllText(IdaFilePath).Replace("\r\n", "\n");
 
             char[] chars = fileContents.ToCharArray();
             string id = string.Empty;
@@ -78,8 +78,7 @@ public class TextParser : MonoBehaviour {
             for (int i = 0; i < chars.Length; i++)
             {
 
-                // A single '-' not followed by another matches no branch, so a lone hyphen in the
-                // text is dropped.
+                // A single '-' not followed by another is part of the text.
                 if (chars[i] == '-')
                 {
 
@@ -125,14 +124,14 @@ public class TextParser : MonoBehaviour {
 
                                         if (chars[j + 2] == '\n' && j + 3 < chars.Length)
                                         {
-                                            // Resume after the ID's closing "--" and an optional
-                                            // '\n'. The outer loop's i++ still runs after this and
-                                            // moves one character further.
-                                            i = j + 3;
+                                            // i stops on the ID's closing "--", or on a '\n'
+                                            // after it; the outer loop's i++ then moves onto the
+                                            // first text character.
+                                            i = j + 2;
                                         }
                                         else
                                         {
-                                            i = j + 2;
+                                            i = j + 1;
                                         }
                                         j = chars.Length + 1;
                                         break;
@@ -142,11 +141,15 @@ public class TextParser : MonoBehaviour {
                         }
                         else if (!haveContent && haveID)
                         {
-                            // The next "--" ends the text. i jumps 8 past its first '-' and the
-                            // loop adds one more, so those characters are never read.
+                            // The next "--" ends the text. i moves onto its second '-', so the
+                            // loop resumes right after it.
                             haveContent = true;
-                            i += 8;
+                            i += 1;
                         }
+                    }
+                    else if (!haveContent && haveID)
+                    {
+                        contents += chars[i];
                     }
                 }
                 else if (!haveContent && haveID && chars[i] != '\n')
@@ -181,7 +184,7 @@ public class TextParser : MonoBehaviour {
     {
         if (File.Exists(QuillFilePath))
         {
-            fileContents = File.ReadAllText(QuillFilePath);
+            fileContents = File.ReadAllText(QuillFilePath).Replace("\r\n", "\n");
 
             char[] chars = fileContents.ToCharArray();
             string id = string.Empty;
@@ -229,11 +232,11 @@ public class TextParser : MonoBehaviour {
 
                                         if (chars[j + 2] == '\n' && j + 3 < chars.Length)
                                         {
-                                            i = j + 3;
+                                            i = j + 2;
                                         }
                                         else
                                         {
-                                            i = j + 2;
+                                            i = j + 1;
                                         }
                                         j = chars.Length + 1;
                                         break;
@@ -244,8 +247,12 @@ public class TextParser : MonoBehaviour {
                         else if (!haveContent && haveID)
                         {
                             haveContent = true;
-                            i += 8;
+                            i += 1;
                         }
+                    }
+                    else if (!haveContent && haveID)
+                    {
+                        contents += chars[i];
                     }
                 }
                 else if (!haveContent && haveID && chars[i] != '\n')
@@ -278,7 +285,7 @@ public class TextParser : MonoBehaviour {
     {
         if (File.Exists(PaigeFilePath))
         {
-            fileContents = File.ReadAllText(PaigeFilePath);
+            fileContents = File.ReadAllText(PaigeFilePath).Replace("\r\n", "\n");
 
             char[] chars = fileContents.ToCharArray();
             string id = string.Empty;
@@ -326,11 +333,11 @@ public class TextParser : MonoBehaviour {
 
                                         if (chars[j + 2] == '\n' && j + 3 < chars.Length)
                                         {
-                                            i = j + 3;
+                                            i = j + 2;
                                         }
                                         else
                                         {
-                                            i = j + 2;
+                                            i = j + 1;
                                         }
                                         j = chars.Length + 1;
                                         break;
@@ -341,8 +348,12 @@ public class TextParser : MonoBehaviour {
                         else if (!haveContent && haveID)
                         {
                             haveContent = true;
-                            i += 8;
+                            i += 1;
                         }
+                    }
+                    else if (!haveContent && haveID)
+                    {
+                        contents += chars[i];
                     }
                 }
                 else if (!haveContent && haveID && chars[i] != '\n')
@@ -376,7 +387,7 @@ public class TextParser : MonoBehaviour {
     {
         if (File.Exists(RaphFilePath))
         {
-            fileContents = File.ReadAllText(RaphFilePath);
+            fileContents = File.ReadAllText(RaphFilePath).Replace("\r\n", "\n");
 
             char[] chars = fileContents.ToCharArray();
             string id = string.Empty;
@@ -424,11 +435,11 @@ public class TextParser : MonoBehaviour {
 
                                         if (chars[j + 2] == '\n' && j + 3 < chars.Length)
                                         {
-                                            i = j + 3;
+                                            i = j + 2;
                                         }
                                         else
                                         {
-                                            i = j + 2;
+                                            i = j + 1;
                                         }
                                         j = chars.Length + 1;
                                         break;
@@ -439,8 +450,12 @@ public class TextParser : MonoBehaviour {
                         else if (!haveContent && haveID)
                         {
                             haveContent = true;
-                            i += 8;
+                            i += 1;
                         }
+                    }
+                    else if (!haveContent && haveID)
+                    {
+                        contents += chars[i];
                     }
                 }
                 else if (!haveContent && haveID && chars[i] != '\n')

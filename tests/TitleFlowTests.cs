@@ -221,6 +221,13 @@ public class TitleFlowTests
         Assert.Equal("Quill", d["Q1"].Speaker);                          // the first kept
         Assert.Equal(3, Host.Logs.Count(l => l.StartsWith("WARNING: You are trying to create a duplicate clip")));
         Assert.DoesNotContain(Host.Logs, l => l.StartsWith("ERROR"));
+        Load("SeasonTwo_WhiteWash");
+        var path = System.IO.Path.Combine(Application.streamingAssetsPath, "Crlf.txt");
+        System.IO.File.WriteAllText(path, "--\r\nT1--\r\nA well-known line.--\r\n--\r\nT2--Next--\r\n"); // Windows line ends, a hyphen
+        Object.FindObjectOfType<TextParser>().RaphFileName = "Crlf.txt";
+        Host.Step(Dt); System.IO.File.Delete(path);
+        d = NarrativeManager.Self.Dialogue;
+        Assert.Equal(("A well-known line.", "Next"), (d["T1"].Contents, d["T2"].Contents));
     }
 
     [Fact]
