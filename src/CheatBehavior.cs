@@ -26,12 +26,10 @@ public class CheatBehavior : MonoBehaviour {
 	}
 	
 	// Update is called once per frame
-	void FixedUpdate () {
-        // Key-down checks in FixedUpdate can miss presses, since GetKeyDown is true for one
-        // rendered frame and FixedUpdate may not run in it.
+	void Update () {
         if (Input.GetKey(KeyCode.LeftControl))
         {
-            // Only one shortcut is handled per step; the else-if chain gives lower digits
+            // Only one shortcut is handled per frame; the else-if chain gives lower digits
             // priority.
             if (Input.GetKeyDown(KeyCode.Alpha1))
             {

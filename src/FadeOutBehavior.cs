@@ -42,6 +42,22 @@ public class FadeOutBehavior : MonoBehaviour {
 	void FixedUpdate () {
 		if (isFading)
         {
+            if (fadeOut)
+            {
+                // Eases 10% per physics step toward the target colour.
+                GetComponent<Image>().color = Color.Lerp(GetComponent<Image>().color, fadeOutColor, 0.1f);
+            }
+            else
+            {
+                GetComponent<Image>().color = Color.Lerp(GetComponent<Image>().color, fadeInColor, 0.1f);
+            }
+        }
+	}
+
+    //Reads the skip input every frame, since a one-frame press can fall between physics steps.
+    void Update () {
+		if (isFading)
+        {
             // Any skip input ends this screen at once and hands off to the next, or marks loading
             // done on the last screen.
             if (Input.GetButtonDown("XButton") || Input.GetButtonDown("Jump") || Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Escape))
@@ -61,18 +77,8 @@ public class FadeOutBehavior : MonoBehaviour {
 
                 Destroy(gameObject);
             }
-
-            if (fadeOut)
-            {
-                // Eases 10% per physics step toward the target colour.
-                GetComponent<Image>().color = Color.Lerp(GetComponent<Image>().color, fadeOutColor, 0.1f);
-            }
-            else
-            {
-                GetComponent<Image>().color = Color.Lerp(GetComponent<Image>().color, fadeInColor, 0.1f);
-            }
         }
-	}
+    }
 
     //Either sets the screen fade out, or to set the screen to fadeout.
     IEnumerator DelayPhase()

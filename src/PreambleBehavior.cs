@@ -42,18 +42,23 @@ public class PreambleBehavior : MonoBehaviour
         StartCoroutine(TurnOnNextIllustration());
     }
 
-    void FixedUpdate()
+    // Skip input is read every frame, since a one-frame press or release can fall between physics
+    // steps.
+    void Update()
     {
         if (Input.GetButtonDown("StartButton") || Input.GetKeyUp(KeyCode.Space) || Input.GetButton("Jump") || Input.GetKeyUp(KeyCode.Escape))
         {
-            // Skip inputs can repeat across ticks, so a load is only requested while none is in
+            // Skip inputs can repeat across frames, so a load is only requested while none is in
             // progress.
             if (!SceneLoader.Self.loadingLevel)
             {
                 SceneLoader.Self.LoadLevelAfterXSeconds("SeasonTwo_WhiteWash", 1f, true);
             }            
         }
-        
+    }
+
+    void FixedUpdate()
+    {
         // The flag is cleared as the coroutine starts, so one true flag starts exactly one
         // coroutine.
         if (canGoNextIllustration)

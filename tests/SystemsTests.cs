@@ -225,7 +225,7 @@ public class SystemsTests
             for (int i = 0; i < 9; i++) { marks[i] = Go("Mark" + i).transform; marks[i].position = new Vector3(10 * (i + 1), i, 0); }
             (cb.foyerCheat, cb.transitoryStartCheat, cb.transitoryEndCheat, cb.sandRoomCheat, cb.interiorCheat) = (marks[0], marks[1], marks[2], marks[3], marks[4]);
             (cb.obeliskStartCheat, cb.obeliskMidCheat, cb.obeliskEndCheat, cb.planetariumCheat) = (marks[5], marks[6], marks[7], marks[8]);
-            const float dt = 0.02f; // one fixed step a frame: the cheat keys are read in FixedUpdate
+            const float dt = 0.02f; // one fixed step a frame
             Host.Step(dt);
             Press(KeyCode.Alpha3, dt); Assert.Equal(Vector3.zero, player.transform.position); // no LeftCtrl
             Host.SetKey(KeyCode.LeftControl, true);
@@ -236,6 +236,7 @@ public class SystemsTests
             Assert.False(PlayerStatusManager.HasBook);
             Press(KeyCode.B, dt); Press(KeyCode.N, dt);
             Assert.True(PlayerStatusManager.HasBook); Assert.True(PlayerStatusManager.HasDrum);
+            Press(KeyCode.Alpha5, 0.005f); Assert.Equal(marks[4].position, player.transform.position); // frames with no physics step
 
             var cheats = Global().GetComponent<Cheats>();
             var cam = Go("Main Camera", null, "MainCamera"); cam.AddComponent<ToggleEffects>();

@@ -11,7 +11,7 @@ using Xunit;
 
 public class TitleFlowTests
 {
-    const float Dt = 0.02f; // one fixed step a frame, so FixedUpdate sees every press
+    const float Dt = 0.02f; // one fixed step a frame
     static void Run(float s) => Host.Run(s, Dt);
     static void Press(string b) { Host.SetButton(b, true); Host.Step(Dt); Host.SetButton(b, false); Host.Step(Dt); }
     static void Press(KeyCode k) { Host.SetKey(k, true); Host.Step(Dt); Host.SetKey(k, false); Host.Step(Dt); }
@@ -54,6 +54,9 @@ public class TitleFlowTests
         Assert.True(MainMenuLogic.Self.LoadingScreensDone);              // the last reports done and stays
         Assert.True(s[2]);
         Assert.Equal("Play", Selected);
+        Load("MainMenu"); s = Splashes(); Run(3.5f);                     // a skip on a frame with no physics step
+        Host.SetKey(KeyCode.Space, true); Host.Step(0.005f); Host.SetKey(KeyCode.Space, false); Host.Step(0.005f);
+        Assert.False(s[0]); Assert.True(s[1]);
     }
 
     [Fact]
@@ -175,6 +178,9 @@ public class TitleFlowTests
         Assert.True(fov < 40f && last.r < 0.5f);                         // zoom and darken, then the level
         Assert.Equal("SeasonTwo_WhiteWash", Active);
         Assert.False(SceneManager.GetSceneByName("Preamble").isLoaded);
+        SceneManager.LoadScene("Preamble"); Host.Step(Dt);               // a skip released on a frame with no physics step
+        Host.SetKey(KeyCode.Escape, true); Host.Step(0.005f); Host.SetKey(KeyCode.Escape, false); Host.Step(0.005f);
+        Assert.True(SceneLoader.Self.loadingLevel);
     }
 
     [Fact]
