@@ -11,7 +11,7 @@ using Xunit;
 
 public class TitleFlowTests
 {
-    const float Dt = 0.02f; // one fixed step a frame, so FixedUpdate sees every press
+    const float Dt = 0.02f; // one fixed step a frame
     static void Run(float s) => Host.Run(s, Dt);
     static void Press(string b) { Host.SetButton(b, true); Host.Step(Dt); Host.SetButton(b, false); Host.Step(Dt); }
     static void Press(KeyCode k) { Host.SetKey(k, true); Host.Step(Dt); Host.SetKey(k, false); Host.Step(Dt); }
@@ -54,6 +54,9 @@ public class TitleFlowTests
         Assert.True(MainMenuLogic.Self.LoadingScreensDone);              // the last reports done and stays
         Assert.True(s[2]);
         Assert.Equal("Play", Selected);
+        Load("MainMenu"); s = Splashes(); Run(3.5f);                     // a skip on a frame with no physics step
+        Host.SetKey(KeyCode.Space, true); Host.Step(0.005f); Host.SetKey(KeyCode.Space, false); Host.Step(0.005f);
+        Assert.False(s[0]); Assert.True(s[1]);
     }
 
     [Fact]
@@ -140,6 +143,9 @@ public class TitleFlowTests
         Host.Step(Dt);
         Assert.Equal("MainMenu", Active);
         Assert.Same(sl, Assert.Single(Object.FindObjectsOfType<SceneLoader>()));
+        sl.LoadLevelAfterXSeconds("Credits", 0.5f, false); sl.LoadLevelAfterXSeconds("Preamble", 0.5f, false); // another level asked meanwhile
+        Run(1f);
+        Assert.Equal(("Credits", false), (Active, sl.loadingLevel));
     }
 
     [Fact]
@@ -172,6 +178,9 @@ public class TitleFlowTests
         Assert.True(fov < 40f && last.r < 0.5f);                         // zoom and darken, then the level
         Assert.Equal("SeasonTwo_WhiteWash", Active);
         Assert.False(SceneManager.GetSceneByName("Preamble").isLoaded);
+        SceneManager.LoadScene("Preamble"); Host.Step(Dt);               // a skip released on a frame with no physics step
+        Host.SetKey(KeyCode.Escape, true); Host.Step(0.005f); Host.SetKey(KeyCode.Escape, false); Host.Step(0.005f);
+        Assert.True(SceneLoader.Self.loadingLevel);
     }
 
     [Fact]
@@ -218,6 +227,13 @@ public class TitleFlowTests
         Assert.Equal("Quill", d["Q1"].Speaker);                          // the first kept
         Assert.Equal(3, Host.Logs.Count(l => l.StartsWith("WARNING: You are trying to create a duplicate clip")));
         Assert.DoesNotContain(Host.Logs, l => l.StartsWith("ERROR"));
+        Load("SeasonTwo_WhiteWash");
+        var path = System.IO.Path.Combine(Application.streamingAssetsPath, "Crlf.txt");
+        System.IO.File.WriteAllText(path, "--\r\nT1--\r\nA well-known line.--\r\n--\r\nT2--Next--\r\n"); // Windows line ends, a hyphen
+        Object.FindObjectOfType<TextParser>().RaphFileName = "Crlf.txt";
+        Host.Step(Dt); System.IO.File.Delete(path);
+        d = NarrativeManager.Self.Dialogue;
+        Assert.Equal(("A well-known line.", "Next"), (d["T1"].Contents, d["T2"].Contents));
     }
 
     [Fact]
