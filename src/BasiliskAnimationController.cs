@@ -149,6 +149,12 @@ public class BasiliskAnimationController : MonoBehaviour
     {
         // Any value left in TimeScale, including the 0 from StartFrozen, is overwritten here.
         spineAnimationState.TimeScale = speed;
+        // A chain step still waiting for the animation this one replaces is dropped with it.
+        spineAnimationState.Complete -= roarIntoFlapCycleDel;
+        spineAnimationState.Complete -= flapStartToLoopDel;
+        spineAnimationState.Complete -= emergeToIdleDel;
+        spineAnimationState.Complete -= bonkToRunDel;
+        spineAnimationState.Complete -= intRetDoneDel;
         switch(ani)
         {
             case BasAnimations.EmergeHigh:
@@ -170,8 +176,7 @@ public class BasiliskAnimationController : MonoBehaviour
                 spineAnimationState.SetAnimation(track, RetreatHighAni, false);
                 break;
             case BasAnimations.RetreatLow:
-                // RetreatLow plays the high retreat animation; RetreatLowAni is never read.
-                spineAnimationState.SetAnimation(track, RetreatHighAni, false);
+                spineAnimationState.SetAnimation(track, RetreatLowAni, false);
                 switch (delToRun)
                 {
                     case 1:
@@ -280,8 +285,8 @@ public class BasiliskAnimationController : MonoBehaviour
 
     private void RoarToFlapCycle()
     {
-        // Here the new handler is added before the old one is removed; the other chain steps
-        // remove first.
+        // ChangeBasAnimation has already dropped this handler, so the removal here finds nothing;
+        // the other chain steps remove first.
         ChangeBasAnimation(0, BasAnimations.FlapStart, 1f, 1);
         spineAnimationState.Complete -= roarIntoFlapCycleDel;
     }

@@ -31,7 +31,7 @@ public class PlayerAbilityTests : IDisposable
         PlayerStatusManager.Transformed = false; PlayerStatusManager.HasBook = PlayerStatusManager.HasDrum = true;
         EndlessBunnerController.EndlessBunnerRunning = false;
         SpineClips.Set("TransformAni", 0.5f); SpineClips.Set("DrumBeatAni", 1f, ("beat", 0.5f));
-        SpineClips.Set("HeadBumpAni", 0.5f); SpineClips.Set("RetreatHighAni", 0.5f);
+        SpineClips.Set("HeadBumpAni", 0.5f); SpineClips.Set("RetreatLowAni", 0.5f);
         Host.RegisterScene("SeasonTwo_WhiteWash", () =>
         {
             global = G("GlobalScripts", "globalscripts");

@@ -248,6 +248,9 @@ public class SeasonTwoTests
         Assert.True(cam.CurrentCutscenePoint == o.ObeliskEndPoint && o.ObeliskEndPoint.ReachedShot);
         Assert.False(Locked);
         Assert.True(PlayerAnimationLogic.CanChangeState && CamFree);
+        b.ChangeBasAnimation(0, BasAnimations.EmergeHigh, 1, 1); b.ChangeBasAnimation(0, BasAnimations.RetreatLow); // replaced before its chain step
+        Host.Run(1.1f);
+        Assert.Equal(new[] { "EmergeHighAni", "RetreatLowAni" }, bas.Skip(3));
         NoErrors();
     }
 
