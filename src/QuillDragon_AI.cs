@@ -72,7 +72,7 @@ public class QuillDragon_AI : MonoBehaviour {
 	void TakeDamageUpdate()
 	{
 
-		// Resumes the state that was active when hit. The hit velocity is left as it is.
+		// Resumes the state that was active when first hit. The hit velocity is left as it is.
 		if(Time.time - damagestarttime> damagetime)
 			state = saved;
 
@@ -81,7 +81,8 @@ public class QuillDragon_AI : MonoBehaviour {
 	{
 		attackdamagevector = player.GetComponentInChildren<FacingLogic>().transform.forward;
 		damagestarttime = Time.time;
-		saved = state;
+		if(state != State.TAKINGDAMAGE)
+			saved = state;
 		// Knocked along the player's facing at the moment of the hit.
 		GetComponent<Rigidbody>().velocity = attackdamagevector * attack_hit_speed;
 		state = State.TAKINGDAMAGE;

@@ -243,7 +243,7 @@ public class RealDragon : MonoBehaviour {
     }
 
        //choose attack based on the total
-       int rand = UnityEngine.Random.Range(0, total +1);
+       int rand = UnityEngine.Random.Range(1, total +1);
 
     int weightamount = 0;
     int j;
@@ -257,8 +257,9 @@ public class RealDragon : MonoBehaviour {
     else {
       j = 0;
     }
-    // If every weight is zero, rand is 0 and the first index is taken. If no index reaches rand, j
-    // ends at initweight, and in phase 0 or 1 that index is still chosen by the switch.
+    // rand runs from 1 to total, so an index whose weight is zero is never the first to reach it. If
+    // every weight is zero, no index reaches rand, j ends at initweight, and in phase 0 or 1 that
+    // index is still chosen by the switch.
     for(;j < initweight; j++) {
       weightamount += arrayofweights[j];
       if (weightamount >= rand) {
@@ -323,7 +324,8 @@ public class RealDragon : MonoBehaviour {
     }
   }
   /// <summary>
-  /// Wings stay invulnerable from the start of the slam until SlamUpdate ends it after slamtime.
+  /// Wings stay invulnerable from the start of the slam until SlamUpdate ends it after slamtime, or
+  /// GoToDead ends it when the body falls.
   /// </summary>
   void GoToSlam() {
     MakeWingsInvuln();
@@ -526,6 +528,7 @@ public class RealDragon : MonoBehaviour {
   }
 
   public void GoToDead() {
+    MakeWingsVuln();
     state = State.DEAD;
     player.GetComponent<ScreenShake>().Shake(0.03f, 2f);
     timer = Time.time;

@@ -128,7 +128,7 @@ public class bird_ai : MonoBehaviour {
         transform.position += attackdamagevector * player_hit_owl_speed;
         if(Time.time - damagestarttime > damagetime)
         {
-            // Returns to the state the owl was in when the hit landed.
+            // Returns to the state the owl was in when the first of its hits landed.
             state = saved;
         }
     }
@@ -145,7 +145,10 @@ public class bird_ai : MonoBehaviour {
         attackdamagevector = Player.GetComponentInChildren<FacingLogic>().transform.right;
         attackdamagevector.y += yboost_for_player_that_is_attacking_owl;
         damagestarttime = Time.time;
-        saved = state;
+        if (state != State.TAKEDAMAGE)
+        {
+            saved = state;
+        }
         state = State.TAKEDAMAGE;
     }
 

@@ -170,6 +170,7 @@ public class CreatureTests
         q.GetComponent<TaleTakeDamage>().TakeDamage(2);
         Assert.Equal(QuillDragon_AI.State.TAKINGDAMAGE, q.state);
         Assert.Equal(new Vector3(0, 0, 5), rb.velocity); // knocked back along the player's facing
+        Host.Step(); q.GetComponent<TaleTakeDamage>().TakeDamage(2); // hit again while knocked back
         Host.Run(0.5f);
         Assert.Equal(QuillDragon_AI.State.FIRING, q.state); // resumes what it was doing
         q.GetComponent<TaleSpecialPause>().ispaused = true;
@@ -318,8 +319,11 @@ public class CreatureTests
         Assert.Equal((2, 2), (drag.Weight_WingSlam, drag.Weight_WingSwipe));
         Until(() => drag.state == RealDragon.State.ROAR, 6); // flown across, back in the left position
         Assert.Equal(drag.leftPosition.position.z, drag.transform.position.z, 0);
+        drag.Weight_QuillMines = drag.Weight_QuillVomit = drag.Weight_InkBlast = 0; // only the swipe keeps a weight
         Until(() => drag.state != RealDragon.State.ROAR, 1.6f); // the roar's end picks the next attack
+        for (int i = 0; i < 20; i++) { Assert.Equal(RealDragon.State.WINGSWIPE, drag.state); drag.ChooseRandomAttack(); }
         drag.currentPhase = 2; Slay();
+        Assert.False(drag.leftwing.GetComponent<TaleTakeDamage>().invulnerable); // the swipe's guard ends with the body
         Host.Run(2.1f);
         var screen = player.GetComponent<RespawnCodeNet>().RespawnScreen;
         Host.Run(0.2f);
