@@ -202,9 +202,9 @@ public class TaleTakeDamage : MonoBehaviour {
     {
 
 
-        // Book damage requires not invulnerable and no recent hit. The inner check repeats the
-        // first condition.
-        if ((other.tag == "PlayerBook" && !invulnerable) && isColliding == false)
+        // Book damage requires not invulnerable, health left and no recent hit. The inner check
+        // repeats the first condition.
+        if ((other.tag == "PlayerBook" && !invulnerable && health > 0) && isColliding == false)
         {
             if (!invulnerable)
             {

@@ -412,10 +412,10 @@ public class bison_ai : MonoBehaviour
         {
             if (Time.time - walktimer > 2.0f)
             {
-                // Random.Range with int arguments excludes the upper bound, so each axis gets only
-                // -1 or 0; negated, the wander goes only toward +x/+z or stands still, and it
-                // picks again every 2 seconds.
-                dirtoplayer = new Vector3(Random.Range(-1, 1), 0, Random.Range(-1, 1));
+                // Random.Range with int arguments excludes the upper bound, so each axis gets -1,
+                // 0 or 1; the wander goes either way along x and z or stands still, and it picks
+                // again every 2 seconds.
+                dirtoplayer = new Vector3(Random.Range(-1, 2), 0, Random.Range(-1, 2));
                 GetComponent<Rigidbody>().velocity = -dirtoplayer * walkspeed * 2;
                 walktimer = Time.time;
             }

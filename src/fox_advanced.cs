@@ -62,12 +62,12 @@ public class fox_advanced : MonoBehaviour
         if(dead == false)
         {
             transform.LookAt(currentTarget);
-            transform.position += transform.forward * travelspeed;
+            transform.position += transform.forward * Mathf.Clamp(Vector3.Distance(transform.position, currentTarget), 0, travelspeed * Time.deltaTime);
         }
 
 	    // The standing-still timer starts on the first frame with no movement, so the fox dies
 	    // after about 1 second stuck; reaching a stale target position counts as standing still.
-	    if (Time.time - timer > 1 && standingstill)
+	    if (Time.time - timer > 1 && standingstill && dead == false)
 	    {
             Die();
 
@@ -96,7 +96,7 @@ public class fox_advanced : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-	    if (other.gameObject.CompareTag("Tale"))
+	    if (other.gameObject.CompareTag("Tale") && dead == false)
 	    {
 	        listofTargets.Remove(other.gameObject);
 	        Destroy(other.gameObject);

@@ -50,7 +50,7 @@ public class fox_basic : MonoBehaviour {
         if(dead == false)
         {
             transform.LookAt(target);
-            transform.position += transform.forward * foxprojectilespeed;
+            transform.position += transform.forward * foxprojectilespeed * Time.deltaTime;
         }
     }
 

@@ -183,8 +183,8 @@ public class CombatTests
             w.OwlPrefabAdvanced = Prefab("OwlSpecial", p => { Box(p, 1); Add<Bird_Special>(p, b => { b.RisingTime = 0.5f; b.AttackTime = 1; b.risespeed = 4; b.attackspeed = 10; b.damagetodeal = 4; }); });
             w.BisonPrefabBasic = Prefab("BisonBasic", p => { Box(p, 1); Add<bisonbasic>(p, b => { b.bison_speed = 10; b.bison_duration = 0.5f; b.bisonbasic_damage = 3; b.flameParts = Prefab("Flames"); }); });
             w.BisonPrefabAdvanced = Prefab("BisonSpecial", p => { p.tag = "TaleAdvancedWeapons"; Add<Rigidbody>(p, r => r.useGravity = false); Box(p, 1); Add<bisonadvanced>(p, b => { b.speed = 10; b.duration = 1; b.damagetodeal = 5; }); });
-            w.FoxPrefabBasic = Prefab("FoxBasic", p => { Box(p, 1); Add<ParticleSystem>(p); Add<MeshRenderer>(p); Add<fox_basic>(p, f => { f.radius = 10; f.foxprojectilespeed = 0.2f; }); });
-            w.FoxPrefabAdvanced = Prefab("FoxSpecial", p => { Box(p, 1); Add<ParticleSystem>(p); Add<MeshRenderer>(p); Add<fox_advanced>(p, f => { f.radius = 10; f.travelspeed = 0.2f; }); });
+            w.FoxPrefabBasic = Prefab("FoxBasic", p => { Box(p, 1); Add<ParticleSystem>(p); Add<MeshRenderer>(p); Add<fox_basic>(p, f => { f.radius = 10; f.foxprojectilespeed = 12; }); });
+            w.FoxPrefabAdvanced = Prefab("FoxSpecial", p => { Box(p, 1); Add<ParticleSystem>(p); Add<MeshRenderer>(p); Add<fox_advanced>(p, f => { f.radius = 10; f.travelspeed = 12; }); });
         });
         build();
     });
@@ -251,6 +251,9 @@ public class CombatTests
         tw.BisonEnabled = false; tw.FoxEnabled = true;
         Key(KeyCode.O); // fox: to the nearest tale and it is gone
         Assert.Equal(40, Ink);
+        var fb = GameObject.Find("FoxBasic(Clone)"); Host.Step(); var p0 = fb.transform.position;
+        Host.Run(0.1f, 1f / 30); // the same speed at another frame rate
+        Assert.Equal(1.2f, (fb.transform.position - p0).magnitude, 2);
         Until(() => back == null, 1);
         Assert.True(front != null && side != null);
         Key(KeyCode.E); // fox special: stops the tales and takes every one in range
@@ -264,6 +267,14 @@ public class CombatTests
         Assert.True(sh.GetComponent<ParticleSystem>().isPlaying);
         Assert.Equal((new Vector3(1, 0, 0), player.transform), (sh.transform.position, sh.transform.parent));
         Assert.Equal(new[] { "Splat" }, Sounds.Played.Distinct().Where(n => n != "MainTheme"));
+        global.GetComponent<InkSystem>().currentink = 100; var gone = Tale("Gone", new Vector3(0, 0, 5));
+        Host.Step(); Key(KeyCode.E); Host.Step();
+        UnityEngine.Object.Destroy(gone); // its prey taken by something else: the fox stops on the spot and the special ends
+        Until(() => !Paused(far), 3);
+        global.GetComponent<Special_TimeStop>().PlayerUsedSpecial(); Host.Step();
+        Assert.True(Paused(far)); // the dead fox ends no later special
+        far.transform.position = new Vector3(0, 0, 5); Host.Run(0.1f);
+        Assert.True(far != null); // nor takes a foe that walks into it
         NoErrors();
     }
 
@@ -364,12 +375,21 @@ public class CombatTests
         Assert.InRange(small.Count, 3, 4); // one a frame until the count passes a roll of 2..3
         Assert.All(small, r => Assert.True(r.useGravity));
         book.transform.position = new Vector3(0, 0, 50); Host.Step();
+        var part = UnityEngine.Object.Instantiate(t, new Vector3(0, 0, -8), Quaternion.identity); // a dragon part: stays when dead
+        part.GetComponent<TaleTakeDamage>().isdragonpart = true;
         t.GetComponent<TaleTakeDamage>().health = 2;
         book.transform.position = t.transform.position; // a killing book hit
         Host.Step(); Host.Step();
         Assert.True(t == null);
         Assert.NotNull(GameObject.Find("Puff(Clone)"));
         Assert.NotNull(GameObject.Find("BigInk(Clone)"));
+        int Big() => UnityEngine.Object.FindObjectsOfType<Rigidbody>().Count(r => r.name == "BigInk(Clone)");
+        void Swing() { book.transform.position = new Vector3(0, 0, 50); Host.Run(0.1f); book.transform.position = part.transform.position; Host.Run(0.5f); }
+        int big = Big(); part.GetComponent<TaleTakeDamage>().health = 2;
+        Swing(); int dead = Big();
+        Assert.True(dead > big);
+        Swing(); // hit again when dead: no more damage or ink
+        Assert.Equal((dead, -1), (Big(), Hp(part)));
         NoErrors();
     }
 
@@ -494,6 +514,7 @@ public class CombatTests
         Until(() => owl.state == bird_ai.State.PATROL, 0.6f);
         owl.GetComponent<TaleTakeDamage>().TakeDamage(3); // hit: pushed along the player's facing right, then back to what it did
         Assert.Equal(bird_ai.State.TAKEDAMAGE, owl.state);
+        owl.GetComponent<TaleTakeDamage>().TakeDamage(3); // hit again while hurt
         at = owl.transform.position; Host.Run(0.2f);
         Assert.True(owl.transform.position.x > at.x + 1);
         Host.Run(0.2f);
@@ -531,10 +552,12 @@ public class CombatTests
         bison_ai b = null;
         Scene(() => b = Bison(new Vector3(0, 0, 30)));
         var rb = b.GetComponent<Rigidbody>(); var prb = player.GetComponent<Rigidbody>();
-        Host.Run(3f); // the player is far: it wanders
+        var seen = new System.Collections.Generic.HashSet<float>();
+        for (int i = 0; i < 2; i++) { Host.Run(2f); seen.Add(rb.velocity.x); seen.Add(rb.velocity.z); } // the player is far: it wanders either way
         Assert.Equal(bison_ai.State.IDLE, b.state);
-        Assert.All(new[] { rb.velocity.x, rb.velocity.z }, c => Assert.Contains(c, new[] { 0f, 4f }));
-        player.transform.position = b.transform.position + new Vector3(0, 0, -10); // within reach: roar, then charge
+        Assert.Contains(-4f, seen);
+        Assert.All(seen, c => Assert.Contains(c, new[] { -4f, 0f, 4f }));
+        rb.velocity = Vector3.zero; player.transform.position = b.transform.position + new Vector3(0, 0, -10); // within reach: roar, then charge
         Until(() => b.state == bison_ai.State.ROAR, 1.1f);
         Assert.Contains("BisonRoar", Sounds.Played);
         Until(() => b.state == bison_ai.State.CHARGING, 1);
