@@ -36,7 +36,7 @@ public class pausemenu : MonoBehaviour {
 	public Image creditsImage;
 	public Image background;
 
-	public GameObject gameuifuckmycock;
+	public GameObject gameUI;
 	Vector3 realuipos;
 	public GameObject QuitButton;
 	public GameObject ResumeButton;
@@ -113,8 +113,8 @@ public class pausemenu : MonoBehaviour {
 
 		// Requires scene objects named gameUI, GameMusic, beachsounds and Player. Find returns
 		// null otherwise, and the next access throws.
-		gameuifuckmycock = GameObject.Find ("gameUI");
-		realuipos = gameuifuckmycock.transform.position;
+		gameUI = GameObject.Find ("gameUI");
+		realuipos = gameUI.transform.position;
 
 		// Opaque white tint. Visibility of the help and credits images comes from CrossFadeAlpha,
 		// which the Unpause call at the end fades to 0.
@@ -236,7 +236,7 @@ public class pausemenu : MonoBehaviour {
 		Cursor.visible = true;
 		GetComponent<Special_TimeStop> ().PlayerUsedSpecial ();
 		// Moved far away rather than deactivated.
-		gameuifuckmycock.transform.position = new Vector3 (9999, 9999, 9999);
+		gameUI.transform.position = new Vector3 (9999, 9999, 9999);
 		paused = true;
 
 		pauseMenu.enabled = true;
@@ -278,7 +278,7 @@ public class pausemenu : MonoBehaviour {
 		paused = false;
 		pauseMenu.enabled = false;
 		Time.timeScale = 1;
-		gameuifuckmycock.transform.position = realuipos;
+		gameUI.transform.position = realuipos;
 		music.volume = .427f;
 		beachsounds.volume = .232f;
 		HidePause ();
