@@ -9,17 +9,17 @@ public class ToggleEffects : MonoBehaviour {
 
 	Dictionary<int, string> dic;
 	int index;
-	GameObject globalFUCKINGscripts;
+	GameObject globalScripts;
 
 	// Use this for initialization
 	void Start () {
 		// Update needs this object, with a Cheats component, to exist under this exact name.
-		globalFUCKINGscripts = GameObject.Find ("GlobalScripts");
+		globalScripts = GameObject.Find ("GlobalScripts");
 	}
 	
 	// Update is called once per frame
 	void Update () {
-		if (globalFUCKINGscripts.GetComponent<Cheats>().cheatsenabled) {
+		if (globalScripts.GetComponent<Cheats>().cheatsenabled) {
 			if (Input.GetKeyDown (KeyCode.P)) {
 				index++;
 				// Everything is switched off before the switch enables the new one, so at most one
