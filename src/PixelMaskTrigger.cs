@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class PixelMaskTrigger : MonoBehaviour {
 
-    GameObject xg;
+    GameObject pixelMaskObject;
 
 	void Start ()
     {
-        xg = GameObject.Find("BigBlack_WithCircles");
+        pixelMaskObject = GameObject.Find("BigBlack_WithCircles");
     }
 	
 	void Update ()
@@ -21,7 +21,7 @@ public class PixelMaskTrigger : MonoBehaviour {
         // object must carry a PixelMask.
         if(other.gameObject.tag == "Player")
         {
-            xg.GetComponent<PixelMask>().doCircles();
+            pixelMaskObject.GetComponent<PixelMask>().doCircles();
         }
     }
 }
