@@ -125,9 +125,9 @@ public class PixelMask : MonoBehaviour
     /// </summary>
     void DrawCircle(int x0, int y0, int radius)
     {
-        for (int x = 0; x < (int)texture.width; x++)
+        for (int x = 0; x < texture.width; x++)
         {
-            for (int y = 0; y < (int)texture.height; y++)
+            for (int y = 0; y < texture.height; y++)
             {
                 int dx = x - x0;
                 int dy = y - y0;
