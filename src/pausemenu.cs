@@ -120,12 +120,12 @@ public class pausemenu : MonoBehaviour {
 		// which the Unpause call at the end fades to 0.
 		clearcolor = new Color(1f, 1f, 1f, 1f);
 		// Background is black at 45% alpha.
-		Color offwhite = new Color (0f, 0f, 0f, .45f);
+		Color translucentBlack = new Color (0f, 0f, 0f, .45f);
 
 
 		howToPlayScreen.color = clearcolor;
 		creditsImage.color = clearcolor;
-		background.color = offwhite;
+		background.color = translucentBlack;
 		gameended = false;
 
 		music = GameObject.Find ("GameMusic").GetComponent<AudioSource> ();
