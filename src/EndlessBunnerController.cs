@@ -174,34 +174,34 @@ public class EndlessBunnerController : MonoBehaviour {
 
 
     void SpawnRock() {
-        float rockRand = Random.Range(0, 1f);
         float heightRand = Random.Range(0, 1f);
-        int rockInt = 0;
+        float rockRand = Random.Range(0, 1f);
+        int rockIndex = 0;
 
         // Thresholds of 0.33 and 0.66 split the three rock prefabs about evenly; RockList needs at
         // least three entries.
-        if (heightRand <= 0.33f)
+        if (rockRand <= 0.33f)
         {
-            rockInt = 0;
+            rockIndex = 0;
         }
-        else if (heightRand <= 0.66f)
+        else if (rockRand <= 0.66f)
         {
-            rockInt = 1;
+            rockIndex = 1;
         }
-        else if (heightRand > 0.66f) {
-            rockInt = 2;
+        else if (rockRand > 0.66f) {
+            rockIndex = 2;
         }
         GameObject rockToSpawn;
         // The name RockHighChance aside, this branch uses the low spawn height. With 0.8, 80% of
         // rocks spawn low.
-        if (rockRand < RockHighChance)
+        if (heightRand < RockHighChance)
         {
             // Rocks spawn 40 units behind the player on z, above the player's current height.
-            rockToSpawn = Instantiate(RockList[rockInt], new Vector3(player.transform.position.x, player.transform.position.y + RockSpawnLowHeight, player.transform.position.z - 40), Quaternion.Euler(0, 90, 0));
+            rockToSpawn = Instantiate(RockList[rockIndex], new Vector3(player.transform.position.x, player.transform.position.y + RockSpawnLowHeight, player.transform.position.z - 40), Quaternion.Euler(0, 90, 0));
         }
         else
         {
-            rockToSpawn = Instantiate(RockList[rockInt], new Vector3(player.transform.position.x, player.transform.position.y + RockSpawnHighHeight, player.transform.position.z - 40), Quaternion.Euler(0, 90, 0));
+            rockToSpawn = Instantiate(RockList[rockIndex], new Vector3(player.transform.position.x, player.transform.position.y + RockSpawnHighHeight, player.transform.position.z - 40), Quaternion.Euler(0, 90, 0));
         } 
         ActiveRockList.Add(rockToSpawn);
 
