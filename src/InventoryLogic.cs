@@ -31,7 +31,7 @@ public class InventoryLogic : MonoBehaviour
             if (CheckIfItemCanSpawn())
             {
                 // spawnPoint is computed by CheckIfItemCanSpawn, so that call must come first.
-                GameObject tempobj = (GameObject)Instantiate(ItemList[currentSelectedItem].ObjectToSpawn, spawnPoint, Quaternion.identity);
+                Instantiate(ItemList[currentSelectedItem].ObjectToSpawn, spawnPoint, Quaternion.identity);
             }
             else
             {
