@@ -59,13 +59,13 @@ public class pillarexplode : MonoBehaviour {
         GameObject debris;
         if(boop == 0)
         {
-             debris = Instantiate(pillarDebris, transform.position, Quaternion.identity) as GameObject;
+             debris = Instantiate(pillarDebris, transform.position, Quaternion.identity);
 
 
         }
         else
         {
-             debris = Instantiate(pillarDebris2, transform.position,Quaternion.identity) as GameObject;
+             debris = Instantiate(pillarDebris2, transform.position,Quaternion.identity);
 
         }
         // The int overload excludes the max, so the scale is a whole number from 1 to 9.
