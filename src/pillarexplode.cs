@@ -54,10 +54,10 @@ public class pillarexplode : MonoBehaviour {
 
     void SpawnDebris()
     {
-        int boop;
-        boop = Random.Range(0, 2);
+        int debrisChoice;
+        debrisChoice = Random.Range(0, 2);
         GameObject debris;
-        if(boop == 0)
+        if(debrisChoice == 0)
         {
              debris = Instantiate(pillarDebris, transform.position, Quaternion.identity);
 
