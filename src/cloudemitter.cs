@@ -14,7 +14,7 @@ public class cloudemitter : MonoBehaviour {
     public float timeToErase;
     public bool isgoingleft;
 
-    private GameObject obj;
+    private GameObject cloud;
 
 	// Use this for initialization
 	void Start () {
@@ -26,7 +26,7 @@ public class cloudemitter : MonoBehaviour {
 		// timer starts at 0, so the first cloud appears once Time.time passes timeToErase, not at
 		// Start.
 		if (active == true && Time.time - timer > (timeToErase)) {
-			Destroy (obj);
+			Destroy (cloud);
 			ShootOutACloud ();
 		}
 	}
@@ -36,9 +36,9 @@ public class cloudemitter : MonoBehaviour {
 		// The int overload picks indices 0 to 5, so ar needs at least six entries and any beyond
 		// six are never used.
 		int index = Random.Range (0, 6);
-		obj = Instantiate (ar [index], this.transform.position, Quaternion.identity);
-        obj.GetComponent<cloudmovement>().speed = speed;
-        obj.GetComponent<cloudmovement>().isgoingleft = isgoingleft;
+		cloud = Instantiate (ar [index], this.transform.position, Quaternion.identity);
+        cloud.GetComponent<cloudmovement>().speed = speed;
+        cloud.GetComponent<cloudmovement>().isgoingleft = isgoingleft;
 
 	}
 }
