@@ -11,14 +11,14 @@ public class Item
     public SolutionObject SolutionObj;
 
     /// <summary>
-    /// obj must carry a PuzzleItem component. Its PuzzleToSolve is overwritten here
+    /// objectToSpawn must carry a PuzzleItem component. Its PuzzleToSolve is overwritten here
     /// unconditionally.
     /// </summary>
-    public Item(string name, Sprite icon, GameObject obj, SolutionObject solObj)
+    public Item(string name, Sprite icon, GameObject objectToSpawn, SolutionObject solObj)
     {
         Name = name;
         Icon = icon;
-        ObjectToSpawn = obj;
+        ObjectToSpawn = objectToSpawn;
         PuzzleLog = ObjectToSpawn.GetComponent<PuzzleItem>();
         PuzzleLog.PuzzleToSolve = solObj;
     }
