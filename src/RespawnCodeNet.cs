@@ -24,9 +24,9 @@ public class RespawnCodeNet : MonoBehaviour {
 
         // The screen starts fully black, then CrossFadeAlpha fades it to transparent over one
         // second when the scene opens.
-        Color invis = new Color(0, 0, 0, 1);
+        Color opaqueBlack = new Color(0, 0, 0, 1);
         RespawnScreen.rectTransform.position = new Vector3(0, 0, 0);
-        RespawnScreen.GetComponent<Graphic>().color = invis;
+        RespawnScreen.GetComponent<Graphic>().color = opaqueBlack;
 
         RespawnScreen.GetComponent<Graphic>().CrossFadeAlpha(1, 0,false);
         RespawnScreen.GetComponent<Graphic>().CrossFadeAlpha(0, 1, false);
