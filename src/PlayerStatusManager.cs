@@ -425,8 +425,8 @@ public class PlayerStatusManager : MonoBehaviour
                 break;
 
             case PlayerConstraints.Transform:
-                List<string> attkKeyList = new List<string>(TransformConstraints.Keys);
-                foreach (string keyName in attkKeyList)
+                List<string> transformKeyList = new List<string>(TransformConstraints.Keys);
+                foreach (string keyName in transformKeyList)
                 {
                     Debug.Log("Attack Lock: " + keyName + " Status: " + TransformConstraints[keyName]);
                 }
@@ -457,8 +457,8 @@ public class PlayerStatusManager : MonoBehaviour
                 break;
 
             case PlayerConstraints.Facing:
-                List<string> dodgeKeyList = new List<string>(FacingConstraints.Keys);
-                foreach (string keyName in dodgeKeyList)
+                List<string> facingKeyList = new List<string>(FacingConstraints.Keys);
+                foreach (string keyName in facingKeyList)
                 {
                     Debug.Log("Dodge Lock: " + keyName + " Status: " + FacingConstraints[keyName]);
                 }
