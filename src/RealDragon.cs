@@ -141,7 +141,7 @@ public class RealDragon : MonoBehaviour {
   public GameObject quillemitpoint;
   private Vector3 oldPlayerLocation;
 
-  private bool hasntfiredstream;
+  private bool hasfiredstream;
   private void VomitQuill() {
     Vector3 targetdir = transform.position - player.transform.position;
 
@@ -600,7 +600,7 @@ public class RealDragon : MonoBehaviour {
   void GoToPiss() {
     pisstimer = Time.time;
     timer = Time.time;
-    hasntfiredstream = false;
+    hasfiredstream = false;
     state = State.SHOOTINGPISS;
     spineAnimationState.SetAnimation(0, InkSpewAnimation, false);
 
@@ -608,11 +608,11 @@ public class RealDragon : MonoBehaviour {
   }
 
   void PissUpdate() {
-    // hasntfiredstream actually flags that the stream has already fired; the particles play once,
-    // 1.1 seconds in.
-    if (Time.time - timer > 1.1f && !hasntfiredstream) {
+    // hasfiredstream flags that the stream has already fired; the particles play once, 1.1
+    // seconds in.
+    if (Time.time - timer > 1.1f && !hasfiredstream) {
       ParticleShooter.GetComponent<ParticleSystem>().Play();
-      hasntfiredstream = true;
+      hasfiredstream = true;
     }
     if (spineAnimationState.GetCurrent(0) == null) {
       GoToVulnerable();
