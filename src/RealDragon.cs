@@ -146,9 +146,9 @@ public class RealDragon : MonoBehaviour {
     Vector3 targetdir = transform.position - player.transform.position;
 
     //EMITQUILL AT player
-    GameObject q = Instantiate(quillshot, quillemitpoint.transform.position, Quaternion.identity);
+    GameObject quill = Instantiate(quillshot, quillemitpoint.transform.position, Quaternion.identity);
     // Quills aim at the player position stored when the attack began, not the live position.
-    q.GetComponent<quillshot>().target = oldPlayerLocation;
+    quill.GetComponent<quillshot>().target = oldPlayerLocation;
     quillsvomited++;
   }
   void GoToRoar() {
@@ -644,7 +644,7 @@ public class RealDragon : MonoBehaviour {
   void LaunchBigBlack() {
     bbHasBeenLaunched = true;
 
-    GameObject o = Instantiate(BigBlackBall, bigballpoint.transform.position, Quaternion.identity);
+    GameObject ball = Instantiate(BigBlackBall, bigballpoint.transform.position, Quaternion.identity);
     }
 
   void GoToVulnerable() {
