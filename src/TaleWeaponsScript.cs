@@ -156,17 +156,17 @@ public class TaleWeaponsScript : MonoBehaviour {
 
         // The model is turned 180° from the facing object, so the bison faces the player's
         // forward.
-        Vector3 dir = PlayerStaticFuntions.Self.GetPlayerFacing().transform.localEulerAngles; dir.y += 180;
+        Vector3 rot = PlayerStaticFuntions.Self.GetPlayerFacing().transform.localEulerAngles; rot.y += 180;
         // The bison spawns 2 units ahead of the local position, which matches world space only
         // when this object has no parent offset.
-        Vector3 dta = (transform.localPosition + (PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward * 2));
+        Vector3 spawnpos = (transform.localPosition + (PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward * 2));
 
-        GameObject datasset = Instantiate(BisonPrefabBasic, dta, Quaternion.Euler(dir));
+        GameObject bison = Instantiate(BisonPrefabBasic, spawnpos, Quaternion.Euler(rot));
 
         // Parenting makes the basic bison follow the player after it spawns.
-        datasset.transform.SetParent(gameObject.transform);
+        bison.transform.SetParent(gameObject.transform);
 
-        datasset.GetComponent<bisonbasic>().direction = PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward;
+        bison.GetComponent<bisonbasic>().direction = PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward;
 
 
     }
@@ -176,10 +176,10 @@ public class TaleWeaponsScript : MonoBehaviour {
         // The advanced bison freezes creatures with nothing scheduled to resume them here.
         global.GetComponent<Special_TimeStop>().PlayerUsedSpecial();
 
-        Vector3 dir = PlayerStaticFuntions.Self.GetPlayerFacing().transform.localEulerAngles;
-        Vector3 dta = (transform.localPosition + (PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward * 3));
+        Vector3 rot = PlayerStaticFuntions.Self.GetPlayerFacing().transform.localEulerAngles;
+        Vector3 spawnpos = (transform.localPosition + (PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward * 3));
 
-        GameObject datasset = Instantiate(BisonPrefabAdvanced, dta, Quaternion.Euler(dir));
+        GameObject bison = Instantiate(BisonPrefabAdvanced, spawnpos, Quaternion.Euler(rot));
     }
 
 
