@@ -56,7 +56,7 @@ public class SpewInkPickups : MonoBehaviour {
                 Vector3 randomInkForceDirection = new Vector3(Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f));
                 Vector3 randomInkSpawnOffset = new Vector3(Random.Range(-2.0f, 2.0f), Random.Range(-2.0f, 2.0f), Random.Range(-2.0f, 2.0f));
 
-                GameObject ink = Instantiate(smallink, transform.position + randomInkSpawnOffset, Quaternion.identity) as GameObject;
+                GameObject ink = Instantiate(smallink, transform.position + randomInkSpawnOffset, Quaternion.identity);
 
                 ink.GetComponent<Rigidbody>().useGravity = true;
                 // The impulse is a random direction in a cube scaled by inkforce, plus 5 times
@@ -79,7 +79,7 @@ public class SpewInkPickups : MonoBehaviour {
                 Vector3 randomInkForceDirection = new Vector3(Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f));
                 Vector3 randomInkSpawnOffset = new Vector3(Random.Range(-2.0f, 2.0f), Random.Range(-2.0f, 2.0f), Random.Range(-2.0f, 2.0f));
 
-                GameObject ink = Instantiate(bigink, transform.position + randomInkSpawnOffset, Quaternion.identity) as GameObject;
+                GameObject ink = Instantiate(bigink, transform.position + randomInkSpawnOffset, Quaternion.identity);
 
                 ink.GetComponent<Rigidbody>().useGravity = true;
                 ink.GetComponent<Rigidbody>().AddForce(randomInkForceDirection * inkforce + transform.up * 5 * inkforce, ForceMode.Impulse);

@@ -148,7 +148,7 @@ public class TaleTakeDamage : MonoBehaviour {
         {
             // deathparticles must be assigned, or this throws before hasdied is set and then
             // retries every frame.
-            GameObject particlesobject = Instantiate(deathparticles, deathparticlesSpawnPoint.transform.position, Quaternion.identity) as GameObject;
+            GameObject particlesobject = Instantiate(deathparticles, deathparticlesSpawnPoint.transform.position, Quaternion.identity);
             hasdied = true;
 
             ChangeTag();
@@ -252,7 +252,7 @@ public class TaleTakeDamage : MonoBehaviour {
 
     void PickUpStunnedTale()
     {
-        GameObject particlesobject = Instantiate(deathparticles, deathparticlesSpawnPoint.transform.position, Quaternion.identity) as GameObject;
+        GameObject particlesobject = Instantiate(deathparticles, deathparticlesSpawnPoint.transform.position, Quaternion.identity);
         Destroy(this.gameObject);
     }
 

@@ -132,7 +132,7 @@ public class TaleWeaponsScript : MonoBehaviour {
     {
         global.GetComponent<Special_TimeStop>().PlayerUsedSpecial();
 
-        GameObject owl = Instantiate(OwlPrefabAdvanced, gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.position, Quaternion.identity) as GameObject;
+        GameObject owl = Instantiate(OwlPrefabAdvanced, gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.position, Quaternion.identity);
 
         // The freeze lasts the prefab's AttackTime plus RisingTime, read from the prefab asset,
         // not the spawned copy.
@@ -142,7 +142,7 @@ public class TaleWeaponsScript : MonoBehaviour {
 
     void FireOwlBasic()
     {
-        GameObject owl = Instantiate(OwlPrefabBasic, transform.position, Quaternion.identity) as GameObject;
+        GameObject owl = Instantiate(OwlPrefabBasic, transform.position, Quaternion.identity);
         owl.GetComponent<Bird_Basic>().origpos = gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.position;
         // The owl travels along the facing object's forward vector.
         owl.GetComponent<Bird_Basic>().direction = gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.forward;
@@ -215,7 +215,7 @@ public class TaleWeaponsScript : MonoBehaviour {
     void FireFoxBasic()
     {
 
-        GameObject fox = Instantiate(FoxPrefabBasic, transform.position, Quaternion.identity) as GameObject;
+        GameObject fox = Instantiate(FoxPrefabBasic, transform.position, Quaternion.identity);
     }
 
     void FireFoxAdvanced()
@@ -223,6 +223,6 @@ public class TaleWeaponsScript : MonoBehaviour {
         // Creatures frozen by the Fox special are not resumed by this script.
         global.GetComponent<Special_TimeStop>().PlayerUsedSpecial();
 
-        GameObject fox = Instantiate(FoxPrefabAdvanced, transform.position, Quaternion.identity) as GameObject;
+        GameObject fox = Instantiate(FoxPrefabAdvanced, transform.position, Quaternion.identity);
     }
 }
