@@ -64,14 +64,14 @@ public class bird_ai : MonoBehaviour {
         GoToPatrol();
         // Starting at infinity means any point is closer. With no roost points, closest stays null
         // and the index stays 0.
-        float d = float.PositiveInfinity;
+        float closestdistance = float.PositiveInfinity;
         GameObject closest = null;
         foreach (GameObject go in roostpoints)
         {
-            float e = Vector3.Distance(go.transform.position, transform.position);
-            if (d > e)
+            float distance = Vector3.Distance(go.transform.position, transform.position);
+            if (closestdistance > distance)
             {
-                d = e;
+                closestdistance = distance;
                 closest = go;
             }
         }
