@@ -544,9 +544,9 @@ public class bison_ai : MonoBehaviour
         if (Time.time - damagestarttime > damagetime)
         {
             // The int overload gives 0 or 1, so running away and idling are equally likely.
-            int num = Random.Range(0,2);
+            int randnum = Random.Range(0,2);
             
-            if (num == 1)
+            if (randnum == 1)
             {
                 GoToRunningAway();
             }
