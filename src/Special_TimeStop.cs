@@ -23,23 +23,23 @@ public class Special_TimeStop : MonoBehaviour {
     {
         arrayoftales = GameObject.FindGameObjectsWithTag("Tale");
 
-        foreach (GameObject obj in arrayoftales)
+        foreach (GameObject tale in arrayoftales)
         {
 
             // Objects tagged Tale but without TaleSpecialPause are skipped entirely, including
             // their agents.
-            if(obj.GetComponent<TaleSpecialPause>())
+            if(tale.GetComponent<TaleSpecialPause>())
             {
-                obj.GetComponent<TaleSpecialPause>().ispaused = true;
+                tale.GetComponent<TaleSpecialPause>().ispaused = true;
             }
             else continue;
 
-            if(obj.GetComponent<goat_ai>() || obj.GetComponent<sloth_ai>())
+            if(tale.GetComponent<goat_ai>() || tale.GetComponent<sloth_ai>())
             {
                 // A goat or sloth must also have a NavMeshAgent, or this throws.
-                if(obj.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled == true)
+                if(tale.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled == true)
                 {
-                    obj.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
+                    tale.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
                 }
             }
         }
@@ -62,19 +62,19 @@ public class Special_TimeStop : MonoBehaviour {
         // gone.
         arrayoftales = GameObject.FindGameObjectsWithTag("Tale");
 
-        foreach (GameObject obj in arrayoftales)
+        foreach (GameObject tale in arrayoftales)
         {
-            if(obj.GetComponent<TaleSpecialPause>())
+            if(tale.GetComponent<TaleSpecialPause>())
             {
-                obj.GetComponent<TaleSpecialPause>().ispaused = false;
+                tale.GetComponent<TaleSpecialPause>().ispaused = false;
             }
             else continue;
 
-            if(obj.GetComponent<goat_ai>() || obj.GetComponent<sloth_ai>())
+            if(tale.GetComponent<goat_ai>() || tale.GetComponent<sloth_ai>())
             {
-                if(obj.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled == false)
+                if(tale.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled == false)
                 {
-                    obj.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = true;
+                    tale.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = true;
                 }
                 
             }
