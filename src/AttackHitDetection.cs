@@ -16,10 +16,10 @@ public class AttackHitDetection : MonoBehaviour
 
     }
 
-    private void OnTriggerEnter(Collider obj)
+    private void OnTriggerEnter(Collider other)
     {
         // Only colliders tagged exactly "Tale" count as an enemy hit.
-        if (obj.tag == "Tale")
+        if (other.tag == "Tale")
         {
             enemyHit = true;
         }
