@@ -141,14 +141,14 @@ public class RealDragon : MonoBehaviour {
   public GameObject quillemitpoint;
   private Vector3 oldPlayerLocation;
 
-  private bool hasntfiredstream;
+  private bool hasfiredstream;
   private void VomitQuill() {
     Vector3 targetdir = transform.position - player.transform.position;
 
     //EMITQUILL AT player
-    GameObject q = Instantiate(quillshot, quillemitpoint.transform.position, Quaternion.identity);
+    GameObject quill = Instantiate(quillshot, quillemitpoint.transform.position, Quaternion.identity);
     // Quills aim at the player position stored when the attack began, not the live position.
-    q.GetComponent<quillshot>().target = oldPlayerLocation;
+    quill.GetComponent<quillshot>().target = oldPlayerLocation;
     quillsvomited++;
   }
   void GoToRoar() {
@@ -600,7 +600,7 @@ public class RealDragon : MonoBehaviour {
   void GoToPiss() {
     pisstimer = Time.time;
     timer = Time.time;
-    hasntfiredstream = false;
+    hasfiredstream = false;
     state = State.SHOOTINGPISS;
     spineAnimationState.SetAnimation(0, InkSpewAnimation, false);
 
@@ -608,11 +608,11 @@ public class RealDragon : MonoBehaviour {
   }
 
   void PissUpdate() {
-    // hasntfiredstream actually flags that the stream has already fired; the particles play once,
-    // 1.1 seconds in.
-    if (Time.time - timer > 1.1f && !hasntfiredstream) {
+    // hasfiredstream flags that the stream has already fired; the particles play once, 1.1
+    // seconds in.
+    if (Time.time - timer > 1.1f && !hasfiredstream) {
       ParticleShooter.GetComponent<ParticleSystem>().Play();
-      hasntfiredstream = true;
+      hasfiredstream = true;
     }
     if (spineAnimationState.GetCurrent(0) == null) {
       GoToVulnerable();
@@ -644,7 +644,7 @@ public class RealDragon : MonoBehaviour {
   void LaunchBigBlack() {
     bbHasBeenLaunched = true;
 
-    GameObject o = Instantiate(BigBlackBall, bigballpoint.transform.position, Quaternion.identity);
+    GameObject ball = Instantiate(BigBlackBall, bigballpoint.transform.position, Quaternion.identity);
     }
 
   void GoToVulnerable() {

@@ -132,7 +132,7 @@ public class TaleWeaponsScript : MonoBehaviour {
     {
         global.GetComponent<Special_TimeStop>().PlayerUsedSpecial();
 
-        GameObject MyBack = Instantiate(OwlPrefabAdvanced, gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.position, Quaternion.identity) as GameObject;
+        GameObject owl = Instantiate(OwlPrefabAdvanced, gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.position, Quaternion.identity);
 
         // The freeze lasts the prefab's AttackTime plus RisingTime, read from the prefab asset,
         // not the spawned copy.
@@ -142,10 +142,10 @@ public class TaleWeaponsScript : MonoBehaviour {
 
     void FireOwlBasic()
     {
-        GameObject MyBack = Instantiate(OwlPrefabBasic, transform.position, Quaternion.identity) as GameObject;
-        MyBack.GetComponent<Bird_Basic>().origpos = gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.position;
+        GameObject owl = Instantiate(OwlPrefabBasic, transform.position, Quaternion.identity);
+        owl.GetComponent<Bird_Basic>().origpos = gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.position;
         // The owl travels along the facing object's forward vector.
-        MyBack.GetComponent<Bird_Basic>().direction = gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.forward;
+        owl.GetComponent<Bird_Basic>().direction = gameObject.GetComponentInChildren<FacingLogic>().gameObject.transform.forward;
     }
 
     void FireBisonBasic()
@@ -156,17 +156,17 @@ public class TaleWeaponsScript : MonoBehaviour {
 
         // The model is turned 180° from the facing object, so the bison faces the player's
         // forward.
-        Vector3 dir = PlayerStaticFuntions.Self.GetPlayerFacing().transform.localEulerAngles; dir.y += 180;
+        Vector3 rot = PlayerStaticFuntions.Self.GetPlayerFacing().transform.localEulerAngles; rot.y += 180;
         // The bison spawns 2 units ahead of the local position, which matches world space only
         // when this object has no parent offset.
-        Vector3 dta = (transform.localPosition + (PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward * 2));
+        Vector3 spawnpos = (transform.localPosition + (PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward * 2));
 
-        GameObject datasset = Instantiate(BisonPrefabBasic, dta, Quaternion.Euler(dir));
+        GameObject bison = Instantiate(BisonPrefabBasic, spawnpos, Quaternion.Euler(rot));
 
         // Parenting makes the basic bison follow the player after it spawns.
-        datasset.transform.SetParent(gameObject.transform);
+        bison.transform.SetParent(gameObject.transform);
 
-        datasset.GetComponent<bisonbasic>().direction = PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward;
+        bison.GetComponent<bisonbasic>().direction = PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward;
 
 
     }
@@ -176,10 +176,10 @@ public class TaleWeaponsScript : MonoBehaviour {
         // The advanced bison freezes creatures with nothing scheduled to resume them here.
         global.GetComponent<Special_TimeStop>().PlayerUsedSpecial();
 
-        Vector3 dir = PlayerStaticFuntions.Self.GetPlayerFacing().transform.localEulerAngles;
-        Vector3 dta = (transform.localPosition + (PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward * 3));
+        Vector3 rot = PlayerStaticFuntions.Self.GetPlayerFacing().transform.localEulerAngles;
+        Vector3 spawnpos = (transform.localPosition + (PlayerStaticFuntions.Self.GetPlayerFacing().transform.forward * 3));
 
-        GameObject datasset = Instantiate(BisonPrefabAdvanced, dta, Quaternion.Euler(dir));
+        GameObject bison = Instantiate(BisonPrefabAdvanced, spawnpos, Quaternion.Euler(rot));
     }
 
 
@@ -215,7 +215,7 @@ public class TaleWeaponsScript : MonoBehaviour {
     void FireFoxBasic()
     {
 
-        GameObject MyBack = Instantiate(FoxPrefabBasic, transform.position, Quaternion.identity) as GameObject;
+        GameObject fox = Instantiate(FoxPrefabBasic, transform.position, Quaternion.identity);
     }
 
     void FireFoxAdvanced()
@@ -223,6 +223,6 @@ public class TaleWeaponsScript : MonoBehaviour {
         // Creatures frozen by the Fox special are not resumed by this script.
         global.GetComponent<Special_TimeStop>().PlayerUsedSpecial();
 
-        GameObject MyBack = Instantiate(FoxPrefabAdvanced, transform.position, Quaternion.identity) as GameObject;
+        GameObject fox = Instantiate(FoxPrefabAdvanced, transform.position, Quaternion.identity);
     }
 }

@@ -54,18 +54,18 @@ public class pillarexplode : MonoBehaviour {
 
     void SpawnDebris()
     {
-        int boop;
-        boop = Random.Range(0, 2);
+        int debrisChoice;
+        debrisChoice = Random.Range(0, 2);
         GameObject debris;
-        if(boop == 0)
+        if(debrisChoice == 0)
         {
-             debris = Instantiate(pillarDebris, transform.position, Quaternion.identity) as GameObject;
+             debris = Instantiate(pillarDebris, transform.position, Quaternion.identity);
 
 
         }
         else
         {
-             debris = Instantiate(pillarDebris2, transform.position,Quaternion.identity) as GameObject;
+             debris = Instantiate(pillarDebris2, transform.position,Quaternion.identity);
 
         }
         // The int overload excludes the max, so the scale is a whole number from 1 to 9.
