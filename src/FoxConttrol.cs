@@ -84,7 +84,7 @@ public class FoxConttrol : MonoBehaviour
 
         // Fox_AI sits on the parent. A fox that is not circling is skipped, and no other fox is
         // tried this interval.
-        if (randomFox.transform.parent.gameObject.GetComponent<Fox_AI>().state == global::Fox_AI.State.CIRCLING)
+        if (randomFox.transform.parent.gameObject.GetComponent<Fox_AI>().state == Fox_AI.State.CIRCLING)
         {
             randomFox.transform.parent.gameObject.GetComponent<Fox_AI>().GoToDarting();
         }

@@ -13,7 +13,7 @@ public class bisonAnimation : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The PATROL branch is empty, so this Update changes nothing.
+        // The IDLE branch is empty, so this Update changes nothing.
         if (bison.state == bison_ai.State.IDLE)
         {
 
